@@ -57,7 +57,7 @@ namespace GartaLin
 
                 // Walk below 0.6 magnitude and run from 0.6 up at 1.4 times walk speed; for
                 // example, 0.5 walks and 0.7 runs. Zero means idle.
-                if ((this.animatorFSM.Motion == AnimatorFSM.MotionType.Normal) || (this.animatorFSM.Motion == AnimatorFSM.MotionType.Swim))
+                if ((this.animatorFSM.Motion == AnimatorFSM.MotionType.Walk) || (this.animatorFSM.Motion == AnimatorFSM.MotionType.Swim))
                 {
                     if (this.MovementMagnitude > 0f && this.MovementMagnitude < 0.6f)
                     {

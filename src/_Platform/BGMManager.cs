@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using AssetBundles;
-using _AssetBundles;
 
 namespace _Platform
 {

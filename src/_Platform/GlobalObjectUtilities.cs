@@ -7,10 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using AssetBundles;
 using _UltimateJoystick;
-using _CustomRearrangeableList;
-using _AssetBundles;
-using _EleMech3D;
-using _DataTableUtilities;
 
 namespace _Platform
 {
@@ -212,7 +208,7 @@ namespace _Platform
 			#region GameObjects...
 			// This dereferences XmlParser_Language.Instance without a null check; it relies on
 			// Instantiate_UIRoot having just created it.
-			while (XmlParser_Language.Instance.ParsingPhase < XmlParser_Language.Phase.Ready_003_Default)
+			while (XmlParser_Language.Instance.ParsingPhase < XmlParser_Language._Phase.Done)
 			{
 				yield return null;
 			}
@@ -340,7 +336,7 @@ namespace _Platform
 			}
 			// The alert below needs language data, so the check waits until the first parsing
 			// phase is done.
-			while (XmlParser_Language.Instance.ParsingPhase < XmlParser_Language.Phase.Ready_001_en_KR)
+			while (XmlParser_Language.Instance.ParsingPhase < XmlParser_Language._Phase.Late)
 			{
 				yield return null;
 			}

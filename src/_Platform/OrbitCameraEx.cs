@@ -1,6 +1,5 @@
 using UnityEngine;
 using InputTouches;
-using _CustomRearrangeableList;
 
 namespace _Platform
 {

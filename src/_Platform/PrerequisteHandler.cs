@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using _AssetBundles;
 
 namespace _Platform
 {

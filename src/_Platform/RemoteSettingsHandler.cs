@@ -1,6 +1,4 @@
 using UnityEngine;
-using _AssetBundles;
-using _CustomRearrangeableList;
 
 namespace _Platform
 {

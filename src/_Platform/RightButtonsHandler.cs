@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using InputTouches;
 using _UltimateJoystick;
-using _AssetBundles;
-using _CustomRearrangeableList;
-using _EleMech3D;
 
 namespace _Platform
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using _EleMech3D;
 
 namespace _Platform
 {

@@ -1,0 +1,300 @@
+// Stand-in for the Unity engine (plain replacement so the project's code runs): UnityEngine.UI, UnityEngine.Events, UnityEngine.SceneManagement, UnityEngine.Video.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+
+    [Serializable]
+    public class PersistentCall
+    {
+        public MonoBehaviour target;
+        public string methodName;
+        public object[] arguments = new object[0];
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
+        internal void AddPersistent(MonoBehaviour target, string method, object[] args) { persistentCalls.Add(new PersistentCall { target = target, methodName = method, arguments = args ?? new object[0] }); }
+        public int GetPersistentEventCount() { return persistentCalls.Count; }
+        public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
+        public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
+        public abstract void RemoveAllListeners();
+        // persistent calls run first (a destroyed target is skipped), with their own arguments or the event's
+        protected void InvokePersistent(object[] eventArgs)
+        {
+            foreach (var c in persistentCalls.ToArray())
+            {
+                if (!Object.Alive(c.target) || string.IsNullOrEmpty(c.methodName)) continue;
+                var args = c.arguments != null && c.arguments.Length > 0 ? c.arguments : eventArgs;
+                MethodInfo m = null;
+                for (var t = c.target.GetType(); t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == c.methodName && x.GetParameters().Length == args.Length)
+                        ?? t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(x => x.Name == c.methodName && x.GetParameters().Length == 0);
+                if (m == null) { Debug.LogError("UnityEvent: no method " + c.methodName + " on " + c.target.GetType().Name); continue; }
+                var ps = m.GetParameters();
+                var values = ps.Select((p, i) => Arg(args[i], p.ParameterType)).ToArray();
+                m.Invoke(c.target, values);
+            }
+        }
+        static object Arg(object v, Type t)
+        {
+            if (v == null || t.IsInstanceOfType(v)) return v;
+            if (v is GameObject g && typeof(Component).IsAssignableFrom(t)) return g.GetComponent(t);
+            if (t.IsEnum) return v is string s ? Enum.Parse(t, s) : Enum.ToObject(t, v);
+            return Convert.ChangeType(v, t, System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        [NonSerialized] List<UnityAction> calls = new List<UnityAction>();
+        List<UnityAction> Calls { get { return calls ?? (calls = new List<UnityAction>()); } }
+        public void AddListener(UnityAction call) { Calls.Add(call); }
+        public void RemoveListener(UnityAction call) { Calls.Remove(call); }
+        public override void RemoveAllListeners() { Calls.Clear(); }
+        public void Invoke() { InvokePersistent(new object[0]); foreach (var c in Calls.ToArray()) c(); }
+    }
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        [NonSerialized] List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+        List<UnityAction<T0>> Calls { get { return calls ?? (calls = new List<UnityAction<T0>>()); } }
+        public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
+        public override void RemoveAllListeners() { Calls.Clear(); }
+        public void Invoke(T0 a) { InvokePersistent(new object[] { a }); foreach (var c in Calls.ToArray()) c(a); }
+    }
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        [NonSerialized] List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
+        List<UnityAction<T0, T1>> Calls { get { return calls ?? (calls = new List<UnityAction<T0, T1>>()); } }
+        public void AddListener(UnityAction<T0, T1> call) { Calls.Add(call); }
+        public void RemoveListener(UnityAction<T0, T1> call) { Calls.Remove(call); }
+        public override void RemoveAllListeners() { Calls.Clear(); }
+        public void Invoke(T0 a, T1 b) { InvokePersistent(new object[] { a, b }); foreach (var c in Calls.ToArray()) c(a, b); }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    using UnityEngine.Events;
+
+    public class Graphic : MonoBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public Material material;
+        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
+        public void SetAllDirty() { }
+    }
+    public class MaskableGraphic : Graphic { public bool maskable = true; }
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite, overrideSprite;
+        public Type type;
+        public float fillAmount = 1f;
+        public bool preserveAspect;
+        public Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
+    }
+    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public Font font;
+        public int fontSize = 14;
+        public FontStyle fontStyle;
+        public TextAnchor alignment;
+    }
+    public class Selectable : MonoBehaviour
+    {
+        public bool interactable = true;
+        public Graphic targetGraphic;
+        public bool IsInteractable() { return interactable && isActiveAndEnabled; }
+    }
+    public class Button : Selectable
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+        // the host's click: the OnClick message invokes onClick while the button is interactable and active
+        void OnClick()
+        {
+            if (!IsInteractable()) { Debug.Log("Button.OnClick() ignored, not interactable: " + name); return; }
+            onClick.Invoke();
+        }
+    }
+    public class Toggle : Selectable
+    {
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        [SerializeField] bool m_IsOn;
+        public bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
+        void OnClick() { if (IsInteractable()) isOn = !isOn; }
+    }
+    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+    public class CanvasScaler : MonoBehaviour { public Vector2 referenceResolution = new Vector2(800, 600); }
+    public class GraphicRaycaster : MonoBehaviour { public bool ignoreReversedGraphics = true; }
+}
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public UI.RenderMode renderMode;
+        public Camera worldCamera;
+        public int sortingOrder;
+        public float planeDistance = 100f, scaleFactor = 1f;
+        public bool overrideSorting;
+        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
+    }
+    public class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true, blocksRaycasts = true; }
+    public class RectTransform : Transform
+    {
+        public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    using UnityEngine.Events;
+
+    public enum LoadSceneMode { Single = 0, Additive = 1 }
+
+    public struct Scene
+    {
+        internal int handle;
+        public string name { get; internal set; }
+        public int buildIndex { get; internal set; }
+        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
+        public bool isLoaded { get { return handle != 0 && SceneManager.active.handle == handle; } }
+        public bool IsValid() { return handle != 0; }
+        public int rootCount { get { return GetRootGameObjects().Length; } }
+        public GameObject[] GetRootGameObjects() { return EngineHost.Roots().Where(g => !g.keep).ToArray(); }
+        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
+        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
+        public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
+        public override int GetHashCode() { return handle; }
+    }
+
+    public static class SceneManager
+    {
+        static List<string> names = new List<string>();
+        static Action<string> builder;
+        static int nextHandle;
+        static (int index, LoadSceneMode mode, AsyncOperation op)? pending;
+        internal static Scene active;
+        internal static float loadTime;
+        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityAction<Scene> sceneUnloaded;
+        public static event UnityAction<Scene, Scene> activeSceneChanged;
+
+        // host: the build's scene names in build order and the builder that creates a scene's root objects;
+        // the first scene is the active one until a load (the host builds it, or calls LoadScene(0))
+        public static void HostSetBuild(IList<string> sceneNames, Action<string> build)
+        {
+            names = sceneNames.ToList(); builder = build; pending = null;
+            active = names.Count > 0 ? new Scene { handle = ++nextHandle, name = names[0], buildIndex = 0 } : default(Scene);
+        }
+        internal static void HostReset() { names = new List<string>(); builder = null; pending = null; active = default(Scene); loadTime = 0; }
+
+        public static int sceneCountInBuildSettings { get { return names.Count; } }
+        public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
+        public static Scene GetActiveScene() { return active; }
+        public static Scene GetSceneAt(int index) { return active; }
+        public static Scene GetSceneByName(string name) { return active.name == name ? active : default(Scene); }
+        public static Scene GetSceneByBuildIndex(int index) { return active.buildIndex == index ? active : default(Scene); }
+        public static bool SetActiveScene(Scene scene) { return scene == active; }
+
+        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(Index(sceneName), mode, null); }
+        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode, null); }
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(Index(sceneName), LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(Index(sceneName), mode); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
+        {
+            var op = new AsyncOperation { isDone = false };
+            return Queue(sceneBuildIndex, mode, op) ? op : null;
+        }
+        static int Index(string n)
+        {
+            var i = names.IndexOf(n);
+            if (i < 0) i = names.FindIndex(x => x.EndsWith("/" + n));
+            return i;
+        }
+        static bool Queue(int index, LoadSceneMode mode, AsyncOperation op)
+        {
+            if (index < 0 || index >= names.Count)
+            {
+                Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings");
+                return false;
+            }
+            pending = (index, mode, op);
+            return true;
+        }
+
+        // at the start of a frame: old scene's objects destroyed (DontDestroyOnLoad kept), the new one built, sceneLoaded raised
+        internal static void HostProcessLoad()
+        {
+            if (pending == null) return;
+            var (index, mode, op) = pending.Value;
+            pending = null;
+            var old = active;
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (var g in EngineHost.Roots()) if (!g.keep) EngineHost.DestroyNow(g);
+                if (old.IsValid()) sceneUnloaded?.Invoke(old);
+            }
+            var scene = new Scene { handle = ++nextHandle, name = names[index], buildIndex = index };
+            if (mode == LoadSceneMode.Single) active = scene;
+            loadTime = Time.time;
+            try { builder?.Invoke(scene.name); }
+            catch (Exception ex) { Debug.LogException(ex); }
+            if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, scene);
+            if (sceneLoaded != null)
+                foreach (UnityAction<Scene, LoadSceneMode> h in sceneLoaded.GetInvocationList())
+                {
+                    try { h(scene, mode); } catch (Exception ex) { Debug.LogException(ex); }
+                }
+            op?.Complete();
+        }
+    }
+}
+
+namespace UnityEngine.Video
+{
+    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
+    public class VideoClip : Object { public double length; }
+    public class VideoPlayer : Behaviour
+    {
+        public delegate void EventHandler(VideoPlayer source);
+        public event EventHandler loopPointReached, prepareCompleted, started;
+        public VideoClip clip;
+        public string url;
+        public bool playOnAwake = true, isLooping, isPrepared;
+        public VideoRenderMode renderMode;
+        public Camera targetCamera;
+        public RenderTexture targetTexture;
+        public bool isPlaying { get; private set; }
+        public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
+        public void Play() { Debug.Log("VideoPlayer.Play(), " + (clip != null ? clip.name : url)); isPlaying = true; started?.Invoke(this); }
+        public void Pause() { isPlaying = false; }
+        public void Stop() { isPlaying = false; }
+    }
+}
