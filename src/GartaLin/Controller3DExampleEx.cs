@@ -32,7 +32,7 @@ namespace GartaLin
 
             if (this._playerTransform != null)
             {
-                this.animatorFSM = this._playerTransform.GetComponentInChildren<AnimatorFSM>();
+                this.animatorFSM = this._playerTransform.GetComponentInChildren<AnimatorFSM>(true);
                 if (this.animatorFSM == null)
                 {
                     Debug.LogError("");

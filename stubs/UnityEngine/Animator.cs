@@ -1,14 +1,10 @@
-// Stand-in for the Unity engine (plain replacement so the project's code runs): Animator with a controller read from JSON, Animation.
+// Stand-in for the Unity engine (plain replacement so the project's code runs): Animator with a controller read from JSON.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
-    public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-
     public class RuntimeAnimatorController : Object
     {
         public class State { public string name; public float length = 1f; public bool loop; }
@@ -17,36 +13,23 @@ namespace UnityEngine
         public string defaultState;
         public List<State> states = new List<State>();
         public List<Transition> transitions = new List<Transition>();
-        public AnimationClip[] animationClips { get { return states.Select(s => new AnimationClip { name = s.name, length = s.length }).ToArray(); } }
     }
-    public class AnimationClip : Object { public float length = 1f; public bool isLooping; public float frameRate = 30f; }
-    public class Avatar : Object { }
 
     public struct AnimatorStateInfo
     {
         internal string stateName;
         public int fullPathHash { get; internal set; }
         public int shortNameHash { get; internal set; }
-        public int nameHash { get { return fullPathHash; } }
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
         public bool loop { get; internal set; }
-        public float speed { get { return 1f; } }
-        public int tagHash { get { return 0; } }
         public bool IsName(string name) { return name == stateName || name == "Base Layer." + stateName; }
-        public bool IsTag(string tag) { return false; }
     }
-    public struct AnimatorClipInfo { public AnimationClip clip { get; internal set; } public float weight { get; internal set; } }
-    public class AnimatorControllerParameter { public string name; public AnimatorControllerParameterType type; public int nameHash { get { return Animator.StringToHash(name); } } }
 
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        public Avatar avatar;
-        public bool applyRootMotion;
         public float speed = 1f;
-        public AnimatorCullingMode cullingMode;
-        public AnimatorUpdateMode updateMode;
         readonly Dictionary<int, float> floats = new Dictionary<int, float>();
         readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
@@ -70,7 +53,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { floats[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { floats[id] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { return floats.TryGetValue(id, out var v) ? v : 0f; }
         public void SetInteger(string name, int value) { ints[StringToHash(name)] = value; }
@@ -85,16 +67,6 @@ namespace UnityEngine
         public void SetTrigger(int id) { triggers.Add(id); }
         public void ResetTrigger(string name) { triggers.Remove(StringToHash(name)); }
         public void ResetTrigger(int id) { triggers.Remove(id); }
-        public bool isInitialized { get { return runtimeAnimatorController != null; } }
-        public int layerCount { get { return 1; } }
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                var c = runtimeAnimatorController; if (c == null) return new AnimatorControllerParameter[0];
-                return c.transitions.SelectMany(t => t.conditions).GroupBy(x => x.param).Select(g => new AnimatorControllerParameter { name = g.Key, type = g.First().mode == "If" || g.First().mode == "IfNot" ? AnimatorControllerParameterType.Bool : AnimatorControllerParameterType.Int }).ToArray();
-            }
-        }
 
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
         public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
@@ -104,16 +76,6 @@ namespace UnityEngine
             if (s == null) { Debug.LogWarning("Animator.Play: State could not be found: " + stateName); return; }
             Enter(s, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * s.length);
         }
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            var s = runtimeAnimatorController?.states.FirstOrDefault(x => StringToHash(x.name) == stateNameHash || StringToHash("Base Layer." + x.name) == stateNameHash);
-            if (s != null) Enter(s, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * s.length);
-        }
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName); }
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration) { Play(stateName); }
-        public void Rebind() { current = null; entered = false; stateTime = 0; }
-        public void Update(float deltaTime) { EngineUpdate(deltaTime); }
 
         RuntimeAnimatorController.State Find(string name)
         {
@@ -133,13 +95,6 @@ namespace UnityEngine
                 stateName = current.name, fullPathHash = StringToHash("Base Layer." + current.name), shortNameHash = StringToHash(current.name),
                 normalizedTime = stateTime / len, length = current.length, loop = current.loop
             };
-        }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { stateName = "" }; }
-        public bool IsInTransition(int layerIndex) { return false; }
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            EnsureEntered();
-            return current == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = current.name, length = current.length, isLooping = current.loop }, weight = 1f } };
         }
 
         void EnsureEntered()
@@ -185,20 +140,5 @@ namespace UnityEngine
             return false;
         }
         float Value(int h) { return ints.TryGetValue(h, out var i) ? i : floats.TryGetValue(h, out var f) ? f : 0f; }
-    }
-
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
-    public class Animation : Behaviour
-    {
-        public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
-        string playing; float until;
-        public bool isPlaying { get { return playing != null && Time.time < until; } }
-        public bool Play() { return Play(clip != null ? clip.name : ""); }
-        public bool Play(string animation) { playing = animation; until = Time.time + (clip != null ? clip.length : 1f); return true; }
-        public bool IsPlaying(string name) { return playing == name && isPlaying; }
-        public void Stop() { playing = null; }
-        public void CrossFade(string animation) { Play(animation); }
     }
 }

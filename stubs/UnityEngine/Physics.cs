@@ -7,9 +7,6 @@ namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
-    public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
     public struct Ray
     {
@@ -48,19 +45,13 @@ namespace UnityEngine
         public GameObject gameObject { get { return other.gameObject; } }
         public Transform transform { get { return other.transform; } }
         public Rigidbody rigidbody { get { return other.attachedRigidbody; } }
-        public Vector3 relativeVelocity { get { return relVel; } }
-        public int contactCount { get { return contacts.Length; } }
-        public ContactPoint GetContact(int index) { return contacts[index]; }
     }
-
-    public class PhysicMaterial : Object { public float bounciness, dynamicFriction = 0.6f, staticFriction = 0.6f; }
 
     public class Collider : Component
     {
         bool enabledValue = true;
         public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
         public bool isTrigger;
-        public PhysicMaterial sharedMaterial, material;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal bool Live { get { return Alive(this) && enabledValue && gameObject.activeInHierarchy; } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -69,15 +60,6 @@ namespace UnityEngine
         internal virtual float Extent { get { return 0f; } }
         internal virtual Vector3 Center { get { return transform.position; } }
         internal virtual Vector3 ClosestPoint(Vector3 p) { return transform.position; }
-        public Vector3 ClosestPointOnBounds(Vector3 p) { var b = bounds; return Vector3.Min(Vector3.Max(p, b.min), b.max); }
-        public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
-        {
-            hit = new RaycastHit();
-            var t = Intersect(ray.origin, ray.direction, out var n);
-            if (t < 0 || t > maxDistance) return false;
-            hit = new RaycastHit { point = ray.GetPoint(t), normal = n, distance = t, collider = this };
-            return true;
-        }
     }
 
     public class BoxCollider : Collider
@@ -115,7 +97,7 @@ namespace UnityEngine
             }
             if (tmax < 0) return -1;
             float t = tmin;
-            if (t < 0) { t = 0; normal = -d; return 0; } // origin inside
+            if (t < 0) return -1; // as in Unity, a ray starting inside a collider does not hit it
             var ln = Vector3.zero; ln[axis] = sign;
             var sc = transform.lossyScale;
             normal = (transform.rotation * new Vector3(ln.x / NZ(sc.x), ln.y / NZ(sc.y), ln.z / NZ(sc.z))).normalized;
@@ -148,29 +130,20 @@ namespace UnityEngine
             float disc = b * b - cc;
             if (disc < 0) return -1;
             float t = -b - (float)Math.Sqrt(disc);
-            if (t < 0) { normal = -d; return 0; }
+            if (t < 0) return -1;
             normal = (o + d * t - c).normalized;
             return t;
         }
         internal override Vector3 ClosestPoint(Vector3 p) { var c = Center; var v = p - c; var r = WorldRadius; return v.magnitude <= r ? p : c + v.normalized * r; }
     }
-    public class CapsuleCollider : SphereCollider { public float height = 2f; public int direction = 1; }
-    public class MeshCollider : BoxCollider { public Mesh sharedMesh; public bool convex; }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
         public float mass = 1f, drag, angularDrag = 0.05f;
         public bool isKinematic, useGravity = true, detectCollisions = true;
-        public RigidbodyConstraints constraints;
-        public CollisionDetectionMode collisionDetectionMode;
-        public RigidbodyInterpolation interpolation;
         internal Vector3 force;
         internal readonly HashSet<Collider> touching = new HashSet<Collider>();
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
         public void AddForce(Vector3 f, ForceMode mode)
@@ -184,10 +157,6 @@ namespace UnityEngine
                 default: velocity += f; break;
             }
         }
-        public void AddRelativeForce(Vector3 f) { AddForce(transform.TransformDirection(f)); }
-        public void AddRelativeForce(Vector3 f, ForceMode mode) { AddForce(transform.TransformDirection(f), mode); }
-        public void AddTorque(Vector3 t) { }
-        public void AddTorque(Vector3 t, ForceMode mode) { }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
@@ -200,9 +169,6 @@ namespace UnityEngine
             if (dir.sqrMagnitude < 1e-12f) dir = Vector3.up;
             AddForce(dir.normalized * explosionForce * k, mode);
         }
-        public void Sleep() { velocity = Vector3.zero; }
-        public void WakeUp() { }
-        public bool IsSleeping() { return velocity.sqrMagnitude < 1e-8f && !useGravity; }
     }
 
     public static class Physics
@@ -244,27 +210,11 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray.origin, ray.direction, float.PositiveInfinity, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) { return RaycastAll(ray.origin, ray.direction, maxDistance, DefaultRaycastLayers); }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            var d = direction.normalized; var l = new List<RaycastHit>();
-            foreach (var c in Live(layerMask))
-            {
-                var t = c.Intersect(origin, d, out var n);
-                if (t >= 0 && t <= maxDistance) l.Add(new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c });
-            }
-            return l.OrderBy(h => h.distance).ToArray();
-        }
-        public static bool Linecast(Vector3 start, Vector3 end) { return Raycast(start, end - start, (end - start).magnitude); }
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Raycast(start, end - start, out hitInfo, (end - start).magnitude); }
         public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
             return Live(layerMask).Where(c => (c.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
-        public static bool CheckSphere(Vector3 position, float radius) { return OverlapSphere(position, radius).Length > 0; }
-        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { }
 
         // rigidbody motion for one frame: forces and gravity integrated, the path swept with a ray, OnCollisionEnter on both sides
         internal static void Simulate(float dt)

@@ -10,40 +10,12 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class AsyncOperation : YieldInstruction, IEnumerator
-    {
-        public bool isDone { get; internal set; } = true;
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        public event Action<AsyncOperation> completed;
-        object IEnumerator.Current { get { return null; } }
-        bool IEnumerator.MoveNext() { return !isDone; }
-        void IEnumerator.Reset() { }
-        internal void Complete() { isDone = true; completed?.Invoke(this); }
-    }
-    public class ResourceRequest : AsyncOperation { public Object asset { get; internal set; } }
-
     public static class Resources
     {
         internal static readonly Dictionary<string, List<Object>> cache = new Dictionary<string, List<Object>>();
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance) { return LoadFile(Path.Combine(EngineHost.DataRoot, "Resources", path), systemTypeInstance ?? typeof(Object)); }
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-        public static ResourceRequest LoadAsync(string path, Type type) { var r = new ResourceRequest { asset = Load(path, type) }; r.Complete(); return r; }
-        public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-        public static Object[] LoadAll(string path, Type type)
-        {
-            var dir = Path.Combine(EngineHost.DataRoot, "Resources", path);
-            if (!Directory.Exists(dir)) return new Object[0];
-            return Directory.GetFiles(dir).Select(f => Path.Combine(dir, Path.GetFileNameWithoutExtension(f))).Distinct()
-                .Select(p => LoadFile(p, type)).Where(o => o != null).ToArray();
-        }
-        public static AsyncOperation UnloadUnusedAssets() { var a = new AsyncOperation(); a.Complete(); return a; }
-        public static void UnloadAsset(Object assetToUnload) { }
 
         static readonly string[] textExt = { ".xml", ".txt", ".json", ".bytes", ".csv", ".html", ".htm", ".yaml" };
         static readonly string[] imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".gif", ".exr", ".tif" };
@@ -74,12 +46,11 @@ namespace UnityEngine
         {
             string json = files.FirstOrDefault(f => Ext(f) == ".json");
             string text = files.FirstOrDefault(f => textExt.Contains(Ext(f)));
-            if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Sprite))
+            if (typeof(Texture).IsAssignableFrom(type))
             {
                 var img = files.FirstOrDefault(f => imageExt.Contains(Ext(f))) ?? files[0];
                 var tex = new Texture2D(2, 2) { name = name };
-                try { tex.LoadImage(File.ReadAllBytes(img)); } catch (IOException) { }
-                if (type == typeof(Sprite)) return new Sprite { name = name, texture = tex, rect = new Rect(0, 0, tex.width, tex.height) };
+                try { tex.ReadSize(File.ReadAllBytes(img)); } catch (IOException) { }
                 return tex;
             }
             if (type == typeof(AudioClip)) return Clip(files.FirstOrDefault(f => audioExt.Contains(Ext(f))) ?? files[0], name);
@@ -104,7 +75,7 @@ namespace UnityEngine
             }
             return null;
         }
-        static TextAsset Text(string file, string name) { var b = File.ReadAllBytes(file); return new TextAsset(b, File.ReadAllText(file)) { name = name }; }
+        static TextAsset Text(string file, string name) { return new TextAsset(File.ReadAllText(file)) { name = name }; }
         static AudioClip Clip(string file, string name)
         {
             var clip = new AudioClip { name = name, length = 1f };
@@ -115,7 +86,6 @@ namespace UnityEngine
                 if (d.Length > 44 && d[0] == 'R' && d[1] == 'I' && d[8] == 'W')
                 {
                     int byteRate = BitConverter.ToInt32(d, 28), pos = 12;
-                    clip.channels = BitConverter.ToInt16(d, 22); clip.frequency = BitConverter.ToInt32(d, 24);
                     while (pos + 8 <= d.Length)
                     {
                         int size = BitConverter.ToInt32(d, pos + 4);
@@ -140,28 +110,10 @@ namespace UnityEngine
             if (loaded.TryGetValue(full, out var b) && Alive(b)) return b;
             return loaded[full] = new AssetBundle { folder = full, name = Path.GetFileName(full.TrimEnd('/', '\\')) };
         }
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path) { var r = new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) }; r.Complete(); return r; }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type) { return Resources.LoadFile(Path.Combine(folder, name), type ?? typeof(Object)); }
-        public AssetBundleRequest LoadAssetAsync(string name, Type type) { var r = new AssetBundleRequest { asset = LoadAsset(name, type) }; r.Complete(); return r; }
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
-        public string[] GetAllAssetNames() { return Directory.GetFiles(folder).Select(f => Path.GetFileNameWithoutExtension(f).ToLowerInvariant()).Distinct().ToArray(); }
-        public bool Contains(string name) { return Directory.GetFiles(folder).Any(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)); }
-        public void Unload(bool unloadAllLoadedObjects) { destroyed = true; loaded.Remove(folder); }
-        public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in loaded.Values.ToList()) b.Unload(unloadAllObjects); }
     }
-    public class AssetBundleRequest : AsyncOperation { public Object asset { get; internal set; } }
-    public class AssetBundleCreateRequest : AsyncOperation { public AssetBundle assetBundle { get; internal set; } }
-    public class AssetBundleManifest : Object
-    {
-        internal string[] bundles = new string[0];
-        public string[] GetAllAssetBundles() { return (string[])bundles.Clone(); }
-        public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
-        public string[] GetDirectDependencies(string assetBundleName) { return new string[0]; }
-        public Hash128 GetAssetBundleHash(string assetBundleName) { return new Hash128(); }
-    }
-    public struct Hash128 { }
 
     // prefab and asset JSON -> objects (prefab objects are assets: they never wake)
     internal static class PrefabLoader
@@ -285,12 +237,8 @@ namespace UnityEngine
                 return System.Convert.ChangeType(e.ValueKind == JsonValueKind.String ? (object)e.GetString() : e.GetDouble(), t, System.Globalization.CultureInfo.InvariantCulture);
             if (t == typeof(Vector3)) { var a = Fs(e); return new Vector3(a[0], a[1], a.Length > 2 ? a[2] : 0); }
             if (t == typeof(Vector2)) { var a = Fs(e); return new Vector2(a[0], a[1]); }
-            if (t == typeof(Vector4)) { var a = Fs(e); return new Vector4(a[0], a[1], a[2], a.Length > 3 ? a[3] : 0); }
             if (t == typeof(Quaternion)) { var a = Fs(e); return a.Length == 4 ? new Quaternion(a[0], a[1], a[2], a[3]) : Quaternion.Euler(a[0], a[1], a[2]); }
             if (t == typeof(Color)) { var a = Fs(e); return new Color(a[0], a[1], a[2], a.Length > 3 ? a[3] : 1f); }
-            if (t == typeof(Color32)) { var a = Fs(e); return (Color32)new Color(a[0] / 255f, a[1] / 255f, a[2] / 255f, a.Length > 3 ? a[3] / 255f : 1f); }
-            if (t == typeof(Rect)) { var a = Fs(e); return new Rect(a[0], a[1], a[2], a[3]); }
-            if (t == typeof(LayerMask)) return (LayerMask)(e.ValueKind == JsonValueKind.Number ? e.GetInt32() : LayerMask.GetMask(e.EnumerateArray().Select(x => x.GetString()).ToArray()));
             if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty("ref", out var rf)) return Ref(rf.GetString(), t, ctx);
             if (e.ValueKind == JsonValueKind.Object && e.TryGetProperty("res", out var rs))
             {

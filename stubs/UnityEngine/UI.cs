@@ -92,81 +92,27 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public class Graphic : MonoBehaviour
-    {
-        public Color color = Color.white;
-        public bool raycastTarget = true;
-        public Material material;
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
-        public void SetAllDirty() { }
-    }
-    public class MaskableGraphic : Graphic { public bool maskable = true; }
-    public class Image : MaskableGraphic
-    {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public Sprite sprite, overrideSprite;
-        public Type type;
-        public float fillAmount = 1f;
-        public bool preserveAspect;
-        public Texture mainTexture { get { return sprite != null ? sprite.texture : null; } }
-    }
-    public class RawImage : MaskableGraphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
-    public class Text : MaskableGraphic
-    {
-        public string text = "";
-        public Font font;
-        public int fontSize = 14;
-        public FontStyle fontStyle;
-        public TextAnchor alignment;
-    }
-    public class Selectable : MonoBehaviour
-    {
-        public bool interactable = true;
-        public Graphic targetGraphic;
-        public bool IsInteractable() { return interactable && isActiveAndEnabled; }
-    }
-    public class Button : Selectable
+    public class Graphic : MonoBehaviour { public Color color = Color.white; }
+    public class Image : Graphic { }
+    public class Text : Graphic { public string text = ""; }
+    public class Button : MonoBehaviour
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        public bool interactable = true;
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
         // the host's click: the OnClick message invokes onClick while the button is interactable and active
         void OnClick()
         {
-            if (!IsInteractable()) { Debug.Log("Button.OnClick() ignored, not interactable: " + name); return; }
+            if (!interactable || !isActiveAndEnabled) { Debug.Log("Button.OnClick() ignored, not interactable: " + name); return; }
             onClick.Invoke();
         }
     }
-    public class Toggle : Selectable
-    {
-        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        [SerializeField] bool m_IsOn;
-        public bool isOn { get { return m_IsOn; } set { if (m_IsOn == value) return; m_IsOn = value; onValueChanged.Invoke(value); } }
-        void OnClick() { if (IsInteractable()) isOn = !isOn; }
-    }
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-    public class CanvasScaler : MonoBehaviour { public Vector2 referenceResolution = new Vector2(800, 600); }
-    public class GraphicRaycaster : MonoBehaviour { public bool ignoreReversedGraphics = true; }
+    public class GraphicRaycaster : MonoBehaviour { }
 }
 
 namespace UnityEngine
 {
-    public class Canvas : Behaviour
-    {
-        public UI.RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public float planeDistance = 100f, scaleFactor = 1f;
-        public bool overrideSorting;
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-    }
-    public class CanvasGroup : Behaviour { public float alpha = 1f; public bool interactable = true, blocksRaycasts = true; }
-    public class RectTransform : Transform
-    {
-        public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
-        public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
-    }
+    public class Canvas : Behaviour { }
 }
 
 namespace UnityEngine.SceneManagement
@@ -180,10 +126,8 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
         public bool isLoaded { get { return handle != 0 && SceneManager.active.handle == handle; } }
         public bool IsValid() { return handle != 0; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects() { return EngineHost.Roots().Where(g => !g.keep).ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
         public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
@@ -196,7 +140,7 @@ namespace UnityEngine.SceneManagement
         static List<string> names = new List<string>();
         static Action<string> builder;
         static int nextHandle;
-        static (int index, LoadSceneMode mode, AsyncOperation op)? pending;
+        static (int index, LoadSceneMode mode)? pending;
         internal static Scene active;
         internal static float loadTime;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
@@ -213,47 +157,33 @@ namespace UnityEngine.SceneManagement
         internal static void HostReset() { names = new List<string>(); builder = null; pending = null; active = default(Scene); loadTime = 0; }
 
         public static int sceneCountInBuildSettings { get { return names.Count; } }
-        public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
         public static Scene GetActiveScene() { return active; }
-        public static Scene GetSceneAt(int index) { return active; }
-        public static Scene GetSceneByName(string name) { return active.name == name ? active : default(Scene); }
-        public static Scene GetSceneByBuildIndex(int index) { return active.buildIndex == index ? active : default(Scene); }
-        public static bool SetActiveScene(Scene scene) { return scene == active; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(Index(sceneName), mode, null); }
+        public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(Index(sceneName), mode); }
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode, null); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(Index(sceneName), LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(Index(sceneName), mode); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            var op = new AsyncOperation { isDone = false };
-            return Queue(sceneBuildIndex, mode, op) ? op : null;
-        }
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(sceneBuildIndex, mode); }
         static int Index(string n)
         {
             var i = names.IndexOf(n);
             if (i < 0) i = names.FindIndex(x => x.EndsWith("/" + n));
             return i;
         }
-        static bool Queue(int index, LoadSceneMode mode, AsyncOperation op)
+        static void Queue(int index, LoadSceneMode mode)
         {
             if (index < 0 || index >= names.Count)
             {
                 Debug.LogError("Scene with build index " + index + " couldn't be loaded because it has not been added to the build settings");
-                return false;
+                return;
             }
-            pending = (index, mode, op);
-            return true;
+            pending = (index, mode);
         }
 
         // at the start of a frame: old scene's objects destroyed (DontDestroyOnLoad kept), the new one built, sceneLoaded raised
         internal static void HostProcessLoad()
         {
             if (pending == null) return;
-            var (index, mode, op) = pending.Value;
+            var (index, mode) = pending.Value;
             pending = null;
             var old = active;
             if (mode == LoadSceneMode.Single)
@@ -272,29 +202,11 @@ namespace UnityEngine.SceneManagement
                 {
                     try { h(scene, mode); } catch (Exception ex) { Debug.LogException(ex); }
                 }
-            op?.Complete();
         }
     }
 }
 
 namespace UnityEngine.Video
 {
-    public enum VideoRenderMode { CameraFarPlane = 0, CameraNearPlane = 1, RenderTexture = 2, MaterialOverride = 3, APIOnly = 4 }
-    public class VideoClip : Object { public double length; }
-    public class VideoPlayer : Behaviour
-    {
-        public delegate void EventHandler(VideoPlayer source);
-        public event EventHandler loopPointReached, prepareCompleted, started;
-        public VideoClip clip;
-        public string url;
-        public bool playOnAwake = true, isLooping, isPrepared;
-        public VideoRenderMode renderMode;
-        public Camera targetCamera;
-        public RenderTexture targetTexture;
-        public bool isPlaying { get; private set; }
-        public void Prepare() { isPrepared = true; prepareCompleted?.Invoke(this); }
-        public void Play() { Debug.Log("VideoPlayer.Play(), " + (clip != null ? clip.name : url)); isPlaying = true; started?.Invoke(this); }
-        public void Pause() { isPlaying = false; }
-        public void Stop() { isPlaying = false; }
-    }
+    public class VideoPlayer : Behaviour { }
 }
