@@ -79,11 +79,12 @@ namespace Example
             else if (TargetType == VuforiaSDKHandler.TargetType.ObjectReco) handler.AddComponent<ObjectRecoTargetsHandlerEx>();
             else handler.AddComponent<ImageTargetsHandlerEx>();
 
-            if (TargetType == VuforiaSDKHandler.TargetType.ObjectReco)
+            // User-defined targets come from a template at run time; the other types from the data set's targets.
+            if (TargetType == VuforiaSDKHandler.TargetType.UserDefinedType) UserDefinedTargets(roots);
+            else if (TargetType == VuforiaSDKHandler.TargetType.ObjectReco)
                 foreach (var name in ObjectTargets) Target<ObjectTargetBehaviour>(name, roots);
             else
                 foreach (var name in ImageTargets) Target<ImageTargetBehaviour>(name, roots);
-            if (TargetType == VuforiaSDKHandler.TargetType.UserDefinedType) UserDefinedTargets(roots);
 
             var observe = New("ARObserve", roots);
             observe.AddComponent<ARObserveHandlerEx>();
@@ -91,6 +92,7 @@ namespace Example
             New("ObserveTargets", null, observe.transform);
             New("Light", null, observe.transform).AddComponent<Light>();
 
+            if (TargetType == VuforiaSDKHandler.TargetType.UserDefinedType) return;
             // One target with virtual buttons under its handler.
             var stones = Target<ImageTargetBehaviour>("Stones", roots);
             var vbHandler = stones.AddComponent<VirtualButtonEventHandlerEx>();
@@ -114,6 +116,7 @@ namespace Example
         {
             var template = New("UserDefinedTarget", roots);
             var templateBehaviour = template.AddComponent<ImageTargetBehaviour>();
+            templateBehaviour.mTrackableName = "UserDefinedTarget";
             template.AddComponent<DefaultTrackableEventHandlerEx>();
             template.AddComponent<BoxCollider>().size = new Vector3(1, 0.01f, 1);
 

@@ -422,6 +422,7 @@ namespace GartaLin
 			// playing anything.
 			if (MagaineCount > 0) {
 				MagaineCount--;
+				PlayerPrefs.SetInt("PlayerPrefs_" + this.gameObject.name, MagaineCount);
 			} else if (MagaineCount == -1) {
 			} else {
 				return;

@@ -103,7 +103,7 @@ namespace UnityEngine.UI
         // the host's click: the OnClick message invokes onClick while the button is interactable and active
         void OnClick()
         {
-            if (!interactable || !isActiveAndEnabled) { Debug.Log("Button.OnClick() ignored, not interactable: " + name); return; }
+            if (!interactable || !isActiveAndEnabled) { Debug.Log("Button.OnClick() ignored, not interactable or inactive: " + name); return; }
             onClick.Invoke();
         }
     }

@@ -33,13 +33,13 @@ namespace Vuforia
     public class ModelTarget : Trackable { internal ModelTarget(string name) : base(name) { } }
     public class ObjectTarget : Trackable { internal ObjectTarget(string name) : base(name) { } }
 
-    /// <summary>A target in the scene. Its Trackable is made from mTrackableName (none while it is empty) or by DataSet.CreateTrackable.</summary>
+    /// <summary>A target in the scene. Its Trackable comes when a data set loads it by mTrackableName, or from DataSet.CreateTrackable.</summary>
     public abstract class TrackableBehaviour : MonoBehaviour
     {
         public enum Status { UNKNOWN, UNDEFINED, NOT_FOUND, DETECTED, TRACKED, EXTENDED_TRACKED }
 
         internal static readonly List<TrackableBehaviour> Live = new List<TrackableBehaviour>();
-        /// <summary>Set by the scene (the target's name in its data set).</summary>
+        /// <summary>Set by the scene (the target's name in its data set); its Trackable comes when a data set loads it.</summary>
         public string mTrackableName = "";
         readonly List<ITrackableEventHandler> handlers = new List<ITrackableEventHandler>();
         Trackable trackable;
@@ -49,12 +49,12 @@ namespace Vuforia
         public Status CurrentStatus { get; private set; } = Status.UNKNOWN;
         public Trackable Trackable
         {
-            get { if (trackable == null && !string.IsNullOrEmpty(mTrackableName)) trackable = NewTrackable(mTrackableName); return trackable; }
+            get { return trackable; }
             internal set { trackable = value; }
         }
         internal bool IsTracked { get { return CurrentStatus == Status.DETECTED || CurrentStatus == Status.TRACKED || CurrentStatus == Status.EXTENDED_TRACKED; } }
 
-        protected abstract Trackable NewTrackable(string trackableName);
+        protected internal abstract Trackable NewTrackable(string trackableName);
 
         public void RegisterTrackableEventHandler(ITrackableEventHandler handler) { if (!handlers.Contains(handler)) handlers.Add(handler); }
         public bool UnregisterTrackableEventHandler(ITrackableEventHandler handler) { return handlers.Remove(handler); }
@@ -88,19 +88,19 @@ namespace Vuforia
     {
         public ImageTarget ImageTarget { get { return (ImageTarget)Trackable; } }
         public Vector2 GetSize() { return ImageTarget != null ? ImageTarget.GetSize() : new Vector2(transform.localScale.x, transform.localScale.z); }
-        protected override Trackable NewTrackable(string n) { return new ImageTarget(n, new Vector2(transform.localScale.x, transform.localScale.z)); }
+        protected internal override Trackable NewTrackable(string n) { return new ImageTarget(n, new Vector2(transform.localScale.x, transform.localScale.z)); }
     }
 
     public class CylinderTargetBehaviour : TrackableBehaviour
     {
         public CylinderTarget CylinderTarget { get { return (CylinderTarget)Trackable; } }
-        protected override Trackable NewTrackable(string n) { return new CylinderTarget(n); }
+        protected internal override Trackable NewTrackable(string n) { return new CylinderTarget(n); }
     }
 
     public class MultiTargetBehaviour : TrackableBehaviour
     {
         public MultiTarget MultiTarget { get { return (MultiTarget)Trackable; } }
-        protected override Trackable NewTrackable(string n) { return new MultiTarget(n); }
+        protected internal override Trackable NewTrackable(string n) { return new MultiTarget(n); }
     }
 
     public class ModelTargetBehaviour : TrackableBehaviour
@@ -108,13 +108,13 @@ namespace Vuforia
         public enum GuideViewDisplayMode { NoGuideView, GuideView2D, GuideView3D }
         public GuideViewDisplayMode GuideViewMode { get; set; } = GuideViewDisplayMode.NoGuideView;
         public ModelTarget ModelTarget { get { return (ModelTarget)Trackable; } }
-        protected override Trackable NewTrackable(string n) { return new ModelTarget(n); }
+        protected internal override Trackable NewTrackable(string n) { return new ModelTarget(n); }
     }
 
     public class ObjectTargetBehaviour : TrackableBehaviour
     {
         public ObjectTarget ObjectTarget { get { return (ObjectTarget)Trackable; } }
-        protected override Trackable NewTrackable(string n) { return new ObjectTarget(n); }
+        protected internal override Trackable NewTrackable(string n) { return new ObjectTarget(n); }
     }
 
     /// <summary>Hides the target's own editor visual at run time.</summary>
@@ -202,7 +202,7 @@ namespace Vuforia
             if (string.IsNullOrEmpty(name)) { Debug.LogError("DataSet.Load(), no name"); return false; }
             Name = name;
             foreach (var t in TrackableBehaviour.Live)
-                if (t.DataSet == null && t.Trackable != null) { t.DataSet = this; behaviours.Add(t); }
+                if (t.DataSet == null && !string.IsNullOrEmpty(t.mTrackableName)) { t.Trackable = t.NewTrackable(t.mTrackableName); t.DataSet = this; behaviours.Add(t); }
             Debug.Log("DataSet.Load(), name:" + name + ", trackables:" + string.Join(",", behaviours.Select(b => b.TrackableName)));
             return true;
         }
