@@ -145,9 +145,9 @@ namespace GartaLin
         {
             while (this.transform.localPosition.y > 0)
             {
-                // Falls 0.01 per frame; it can overshoot below zero, so y is clamped to 0 after
-                // the loop.
-                this.transform.localPosition = new Vector3(this.transform.localPosition.x, this.transform.localPosition.y - 0.01f, this.transform.localPosition.z);
+                // Falls 0.01 per frame and stops at zero; FaceDirection restarts this coroutine every
+                // frame, so a clamp after the loop would not be reached.
+                this.transform.localPosition = new Vector3(this.transform.localPosition.x, Mathf.Max(0f, this.transform.localPosition.y - 0.01f), this.transform.localPosition.z);
                 yield return null;
             }
 

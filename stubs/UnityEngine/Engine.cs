@@ -69,13 +69,16 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.started && mb.enabledCalled && !mb.destroyed) Messages.Call(mb, "LateUpdate");
             Physics.Simulate(Time.deltaTime);
             foreach (var co in coroutines.Where(c => !c.done && c.endOfFrame).OrderBy(c => c.seq).ToArray()) if (!co.done && co.endOfFrame) { co.endOfFrame = false; co.Advance(); }
-            var due = pendingDestroy.Where(p => p.Value <= Time.time + 1e-4f).ToList();
-            foreach (var p in due) { pendingDestroy.Remove(p); DestroyNow(p.Key); }
+            // Destroys asked for by OnDestroy handlers are carried out in the same pass.
+            for (var due = Due(); due.Count > 0; due = Due())
+                foreach (var p in due) { pendingDestroy.Remove(p); DestroyNow(p.Key); }
             coroutines.RemoveAll(c => c.done);
             objects.RemoveAll(g => g.destroyed);
             components.RemoveAll(c => c.destroyed);
             Input.HostEndFrame();
         }
+
+        static List<KeyValuePair<Object, float>> Due() { return pendingDestroy.Where(p => p.Value <= Time.time + 1e-4f).ToList(); }
 
         internal static void DestroyNow(Object obj)
         {
@@ -93,11 +96,13 @@ namespace UnityEngine
         }
         static void DestroyComponent(Component c)
         {
-            if (c.destroyed) return;
+            // As in Unity, the component still compares as alive inside its own OnDisable and OnDestroy.
+            if (c.destroyed || c.destroying) return;
+            c.destroying = true;
             if (c.enabledCalled) { c.enabledCalled = false; c.OnEngineDisable(); }
-            c.destroyed = true;
             c.OnEngineDestroy();
             if (c.awoken && c is MonoBehaviour mb) Messages.Call(mb, "OnDestroy");
+            c.destroyed = true;
         }
 
         public static List<GameObject> Roots() { return objects.Where(g => !g.destroyed && g.transform.parent == null).ToList(); }
