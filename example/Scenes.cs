@@ -92,7 +92,7 @@ namespace Example
             New("ObserveTargets", null, observe.transform);
             New("Light", null, observe.transform).AddComponent<Light>();
 
-            if (TargetType == VuforiaSDKHandler.TargetType.UserDefinedType) return;
+            if (TargetType != VuforiaSDKHandler.TargetType.ImageTarget) return;
             // One target with virtual buttons under its handler.
             var stones = Target<ImageTargetBehaviour>("Stones", roots);
             var vbHandler = stones.AddComponent<VirtualButtonEventHandlerEx>();

@@ -22,6 +22,7 @@ namespace Tests
             SystemLanguage language = SystemLanguage.English)
         {
             Application.systemLanguage = language;
+            EngineHost.Reset();
             PlayerPrefs.DeleteAll();
             Log.Clear();
             Host.Boot(fourScenes, type);
