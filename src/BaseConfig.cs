@@ -18,5 +18,5 @@ public static class BaseConfig
 	/// <summary>
 	/// Must equal the ads service's game id of this build.
 	/// </summary>
-	public static string Advertisement_gameId = "1486550";
+	public static string Advertisement_gameId = "1000000";
 }

@@ -100,6 +100,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ScanLineHasNoManualButtonForRaiseAndCatch()
+        {
+            EngineHost.Reset();
+            try
+            {
+                GartaLinConfig.Product = GartaLinConfig._Product.App_Raise_and_Catch;
+                Assert.False(new GameObject("ScanLine").AddComponent<GartaLin.ScanLineEx>().EnableButton);
+            }
+            finally
+            {
+                GartaLinConfig.Product = GartaLinConfig._Product.DinoApp_B;
+                EngineHost.Reset();
+            }
+            Assert.True(new GameObject("ScanLine").AddComponent<GartaLin.ScanLineEx>().EnableButton);
+            EngineHost.Reset();
+        }
+
+        [Fact]
         public void MenuButtonLoadsItsSceneWhenPressAndReleaseLandOnIt()
         {
             Game.Start(fourScenes: true);

@@ -10,7 +10,6 @@ public class DragInfo
 public class RotateInfo
 {
 	public float magnitude;
-	public RotateInfo(float magnitude) { this.magnitude = magnitude; }
 }
 
 public class PinchInfo
@@ -47,7 +46,6 @@ public class IT_Gesture : MonoBehaviour
 	}
 
 	public static void Dragging(DragInfo info) { if (Live("Dragging") && onDraggingE != null) onDraggingE(info); }
-	public static void Rotate(RotateInfo info) { if (Live("Rotate") && onRotateE != null) onRotateE(info); }
 	public static void Pinch(PinchInfo info) { if (Live("Pinch") && onPinchE != null) onPinchE(info); }
 
 	// Host hooks: a one-finger drag by delta pixels, a two-finger pinch (positive spreads the fingers).

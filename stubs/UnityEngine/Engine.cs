@@ -126,8 +126,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static Object LoadAsset(string pathWithoutExtension, Type type) { return Resources.LoadFile(pathWithoutExtension, type ?? typeof(Object)); }
-
         internal static IEnumerable<Object> LiveObjects(Type type, bool includeInactive)
         {
             if (type == typeof(GameObject) || type == typeof(Object))
@@ -142,42 +140,12 @@ namespace UnityEngine
     {
         public static float time { get { return (float)EngineHost.time; } }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get { return time; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
-        public static float realtimeSinceStartup { get { return time; } }
-        public static float timeSinceLevelLoad { get { return time - SceneManager.loadTime; } }
-        public static float fixedDeltaTime { get { return EngineHost.FrameDelta; } set { } }
-        public static float timeScale = 1f;
         public static int frameCount { get { return EngineHost.FrameCount; } }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal readonly float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
-    }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.time + time; }
-        public override bool keepWaiting { get { return Time.time < until - 1e-4f; } }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; }
-        public override bool keepWaiting { get { return !p(); } }
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; }
-        public override bool keepWaiting { get { return p(); } }
-    }
 
     public sealed class Coroutine : YieldInstruction
     {

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
     public struct Ray
@@ -14,7 +14,6 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
         public Vector3 origin { get { return o; } set { o = value; } }
         public Vector3 direction { get { return d; } set { d = value.normalized; } }
-        public Vector3 GetPoint(float distance) { return o + d * distance; }
         public override string ToString() { return "Origin: " + o + ", Dir: " + d; }
     }
 
@@ -32,19 +31,13 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
     }
 
     public class Collision
     {
         internal Collider other;
-        internal Vector3 relVel;
         public ContactPoint[] contacts { get; internal set; }
-        public Collider collider { get { return other; } }
         public GameObject gameObject { get { return other.gameObject; } }
-        public Transform transform { get { return other.transform; } }
-        public Rigidbody rigidbody { get { return other.attachedRigidbody; } }
     }
 
     public class Collider : Component
@@ -54,7 +47,6 @@ namespace UnityEngine
         public bool isTrigger;
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         internal bool Live { get { return Alive(this) && enabledValue && gameObject.activeInHierarchy; } }
-        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         // ray in world space, returns distance along the (unit) direction or -1, with the world normal
         internal virtual float Intersect(Vector3 o, Vector3 d, out Vector3 normal) { normal = Vector3.zero; return -1; }
         internal virtual float Extent { get { return 0f; } }
@@ -67,16 +59,6 @@ namespace UnityEngine
         public Vector3 center = Vector3.zero, size = Vector3.one;
         internal override Vector3 Center { get { return transform.TransformPoint(center); } }
         internal override float Extent { get { var s = Vector3.Scale(size, transform.lossyScale) * 0.5f; return Mathf.Min(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); } }
-        public override Bounds bounds
-        {
-            get
-            {
-                var b = new Bounds(Center, Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                    b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-                return b;
-            }
-        }
         internal override float Intersect(Vector3 o, Vector3 d, out Vector3 normal)
         {
             normal = Vector3.zero;
@@ -120,7 +102,6 @@ namespace UnityEngine
         internal override Vector3 Center { get { return transform.TransformPoint(center); } }
         internal float WorldRadius { get { var s = transform.lossyScale; return radius * Mathf.Max(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); } }
         internal override float Extent { get { return WorldRadius; } }
-        public override Bounds bounds { get { var r = WorldRadius; return new Bounds(Center, Vector3.one * 2 * r); } }
         internal override float Intersect(Vector3 o, Vector3 d, out Vector3 normal)
         {
             normal = Vector3.zero;
@@ -139,13 +120,12 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public float mass = 1f, drag, angularDrag = 0.05f;
+        public Vector3 velocity;
+        public float mass = 1f, drag;
         public bool isKinematic, useGravity = true, detectCollisions = true;
         internal Vector3 force;
         internal readonly HashSet<Collider> touching = new HashSet<Collider>();
         public void AddForce(Vector3 f) { AddForce(f, ForceMode.Force); }
-        public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
         public void AddForce(Vector3 f, ForceMode mode)
         {
             if (isKinematic) return;
@@ -157,7 +137,6 @@ namespace UnityEngine
                 default: velocity += f; break;
             }
         }
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
         {
@@ -199,17 +178,9 @@ namespace UnityEngine
             }
             return best < float.PositiveInfinity;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction) { return Cast(origin, direction, out _, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, null); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return Cast(origin, direction, out _, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, null); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Cast(origin, direction, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, null); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Cast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers, QueryTriggerInteraction.UseGlobal, null); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Cast(origin, direction, out hitInfo, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal, null); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction q) { return Cast(origin, direction, out hitInfo, maxDistance, layerMask, q, null); }
-        public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction); }
-        public static bool Raycast(Ray ray, float maxDistance) { return Raycast(ray.origin, ray.direction, maxDistance); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
         public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
         {
@@ -243,12 +214,11 @@ namespace UnityEngine
                         float travel = Math.Max(0f, hit.distance - ext);
                         rb.transform.position += dir * travel;
                         var other = hit.collider;
-                        var relVel = rb.velocity - (other.attachedRigidbody != null ? other.attachedRigidbody.velocity : Vector3.zero);
                         // the body stops against the surface (velocity into the normal removed)
                         var into = Vector3.Dot(rb.velocity, hit.normal);
                         if (into < 0) rb.velocity -= hit.normal * into;
                         nowTouching.Add(other);
-                        if (!rb.touching.Contains(other)) SendCollision(mine, other, hit.point, hit.normal, relVel);
+                        if (!rb.touching.Contains(other)) SendCollision(mine, other, hit.point, hit.normal);
                     }
                     else rb.transform.position += disp;
                 }
@@ -257,10 +227,10 @@ namespace UnityEngine
                 foreach (var c in nowTouching) rb.touching.Add(c);
             }
         }
-        static void SendCollision(Collider mine, Collider other, Vector3 point, Vector3 normal, Vector3 relVel)
+        static void SendCollision(Collider mine, Collider other, Vector3 point, Vector3 normal)
         {
-            var a = new Collision { other = other, relVel = relVel, contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = mine, otherCollider = other } } };
-            var b = new Collision { other = mine, relVel = -relVel, contacts = new[] { new ContactPoint { point = point, normal = -normal, thisCollider = other, otherCollider = mine } } };
+            var a = new Collision { other = other, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
+            var b = new Collision { other = mine, contacts = new[] { new ContactPoint { point = point, normal = -normal } } };
             Notify(mine, a);
             Notify(other, b);
         }

@@ -13,7 +13,6 @@ namespace UnityEngine
     public static class Resources
     {
         internal static readonly Dictionary<string, List<Object>> cache = new Dictionary<string, List<Object>>();
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type systemTypeInstance) { return LoadFile(Path.Combine(EngineHost.DataRoot, "Resources", path), systemTypeInstance ?? typeof(Object)); }
 
@@ -110,8 +109,6 @@ namespace UnityEngine
             if (loaded.TryGetValue(full, out var b) && Alive(b)) return b;
             return loaded[full] = new AssetBundle { folder = full, name = Path.GetFileName(full.TrimEnd('/', '\\')) };
         }
-        public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
-        public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
         public Object LoadAsset(string name, Type type) { return Resources.LoadFile(Path.Combine(folder, name), type ?? typeof(Object)); }
     }
 

@@ -9,7 +9,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public class PersistentCall
@@ -24,10 +23,6 @@ namespace UnityEngine.Events
     {
         [SerializeField] List<PersistentCall> persistentCalls = new List<PersistentCall>();
         internal void AddPersistent(MonoBehaviour target, string method, object[] args) { persistentCalls.Add(new PersistentCall { target = target, methodName = method, arguments = args ?? new object[0] }); }
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
-        public string GetPersistentMethodName(int index) { return persistentCalls[index].methodName; }
-        public Object GetPersistentTarget(int index) { return persistentCalls[index].target; }
-        public abstract void RemoveAllListeners();
         // persistent calls run first (a destroyed target is skipped), with their own arguments or the event's
         protected void InvokePersistent(object[] eventArgs)
         {
@@ -62,29 +57,7 @@ namespace UnityEngine.Events
         [NonSerialized] List<UnityAction> calls = new List<UnityAction>();
         List<UnityAction> Calls { get { return calls ?? (calls = new List<UnityAction>()); } }
         public void AddListener(UnityAction call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction call) { Calls.Remove(call); }
-        public override void RemoveAllListeners() { Calls.Clear(); }
         public void Invoke() { InvokePersistent(new object[0]); foreach (var c in Calls.ToArray()) c(); }
-    }
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        [NonSerialized] List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
-        List<UnityAction<T0>> Calls { get { return calls ?? (calls = new List<UnityAction<T0>>()); } }
-        public void AddListener(UnityAction<T0> call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
-        public override void RemoveAllListeners() { Calls.Clear(); }
-        public void Invoke(T0 a) { InvokePersistent(new object[] { a }); foreach (var c in Calls.ToArray()) c(a); }
-    }
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        [NonSerialized] List<UnityAction<T0, T1>> calls = new List<UnityAction<T0, T1>>();
-        List<UnityAction<T0, T1>> Calls { get { return calls ?? (calls = new List<UnityAction<T0, T1>>()); } }
-        public void AddListener(UnityAction<T0, T1> call) { Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { Calls.Remove(call); }
-        public override void RemoveAllListeners() { Calls.Clear(); }
-        public void Invoke(T0 a, T1 b) { InvokePersistent(new object[] { a, b }); foreach (var c in Calls.ToArray()) c(a, b); }
     }
 }
 
@@ -119,18 +92,14 @@ namespace UnityEngine.SceneManagement
 {
     using UnityEngine.Events;
 
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
+    public enum LoadSceneMode { Single = 0 }
 
     public struct Scene
     {
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return handle != 0 && SceneManager.active.handle == handle; } }
         public bool IsValid() { return handle != 0; }
-        public GameObject[] GetRootGameObjects() { return EngineHost.Roots().Where(g => !g.keep).ToArray(); }
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
         public override bool Equals(object o) { return o is Scene s && s.handle == handle; }
         public override int GetHashCode() { return handle; }
     }
@@ -142,7 +111,6 @@ namespace UnityEngine.SceneManagement
         static int nextHandle;
         static (int index, LoadSceneMode mode)? pending;
         internal static Scene active;
-        internal static float loadTime;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
@@ -154,7 +122,7 @@ namespace UnityEngine.SceneManagement
             names = sceneNames.ToList(); builder = build; pending = null;
             active = names.Count > 0 ? new Scene { handle = ++nextHandle, name = names[0], buildIndex = 0 } : default(Scene);
         }
-        internal static void HostReset() { names = new List<string>(); builder = null; pending = null; active = default(Scene); loadTime = 0; }
+        internal static void HostReset() { names = new List<string>(); builder = null; pending = null; active = default(Scene); }
 
         public static int sceneCountInBuildSettings { get { return names.Count; } }
         public static Scene GetActiveScene() { return active; }
@@ -193,7 +161,6 @@ namespace UnityEngine.SceneManagement
             }
             var scene = new Scene { handle = ++nextHandle, name = names[index], buildIndex = index };
             if (mode == LoadSceneMode.Single) active = scene;
-            loadTime = Time.time;
             try { builder?.Invoke(scene.name); }
             catch (Exception ex) { Debug.LogException(ex); }
             if (mode == LoadSceneMode.Single) activeSceneChanged?.Invoke(old, scene);

@@ -24,8 +24,6 @@ public class CameraSettings : MonoBehaviour
         else if (mAutofocusEnabled) SwitchAutofocus(true);
     }
 
-    public bool IsFlashTorchEnabled() { return mFlashTorchEnabled; }
-
     public virtual void SwitchAutofocus(bool ON)
     {
         mAutofocusEnabled = ON && CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);

@@ -157,8 +157,6 @@ namespace Vuforia
         readonly List<DataSet> dataSets = new List<DataSet>();
 
         public DataSet CreateDataSet() { var d = new DataSet(); dataSets.Add(d); Debug.Log("ObjectTracker.CreateDataSet(), count:" + dataSets.Count); return d; }
-        public IEnumerable<DataSet> GetDataSets() { return dataSets.ToArray(); }
-        public IEnumerable<DataSet> GetActiveDataSets() { return dataSets.Where(d => d.IsActive).ToArray(); }
 
         public bool ActivateDataSet(DataSet dataSet) { return SetActive(dataSet, true); }
         public bool DeactivateDataSet(DataSet dataSet) { return SetActive(dataSet, false); }
