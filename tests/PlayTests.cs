@@ -207,14 +207,23 @@ namespace Tests
         }
 
         [Fact]
-        public void JoystickInputIsIgnoredWhileItIsDisabled()
+        public void JoystickStaysDisabledWhileAnyDisableIsHeld()
         {
             Game.Start();
-            Game.Do("found TRex", "wait 1", "click ToolBoxPanel/ButtonHide");
-            Game.Do("joystick 0.5 0", "wait 0.2");
+            Game.Do("found TRex", "wait 1");
+            var raycaster = Game.Find("Ultimate UI Canvas_Platform").GetComponent<UnityEngine.UI.GraphicRaycaster>();
+            Assert.True(raycaster.enabled);
+            Game.Do("click ToolBoxPanel/ButtonHide");   // the panel slides back in and stays shown
+            Assert.False(raycaster.enabled);
+            Game.Do("wait 1");
+            Assert.False(raycaster.enabled);
+            Game.Do("joystick 0.5 0");
             Assert.Equal(AnimatorFSM._Status.Idle, Fsm("TRex").Status);
-            Game.Do("wait 1", "joystick 0.5 0");
-            Assert.Equal(AnimatorFSM._Status.Idle, Fsm("TRex").Status);   // the shown toolbox holds it disabled
+
+            Game.Do("click ToolBoxPanel/ButtonHide", "wait 1");
+            Assert.True(raycaster.enabled);
+            Game.Do("joystick 0.5 0");
+            Assert.Equal(AnimatorFSM._Status.Walk, Fsm("TRex").Status);
         }
     }
 }
