@@ -50,6 +50,10 @@ namespace Tests
             Assert.True(model.activeSelf);
             Assert.Same(target, VuforiaSDKHandler.Instance.TopFrontTrackingObj);
             Assert.True(RightButtonsHandler.Instance.gameObject.activeSelf);
+
+            // The observe viewer knows the built target's model.
+            Game.Do("click ToolBoxPanel/Grid/ToggleViewMode", "wait 1");
+            Assert.Equal(model.name, ARObserveHandler.Instance.CurrentTargetObj.name);
             Assert.Empty(Game.Errors());
         }
 

@@ -210,8 +210,9 @@ namespace _Platform {
       Debug.LogError(string.Empty);
     }
 
-    // Throws if the tracked transform has no entry in FoundPairDictionary.
-    var param = BaseTargetsHandler.Instance.FoundPairDictionary[obj.transform];
+    // The row registered for the trackable names its model; a user-defined target registers the
+    // row its random model came from.
+    var param = LoadImageTargetsAsset.Instance.EntityList[index].param;
 
     yield return StartCoroutine(Instantiate_Target(param));
   }
