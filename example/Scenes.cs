@@ -88,17 +88,23 @@ namespace Example
 
             var observe = New("ARObserve", roots);
             observe.AddComponent<ARObserveHandlerEx>();
-            New("Camera", null, observe.transform).AddComponent<Camera>();
+            // Held disabled: ARObserveHandler turns it on only while observe mode is on.
+            New("Camera", null, observe.transform).AddComponent<Camera>().enabled = false;
             New("ObserveTargets", null, observe.transform);
             New("Light", null, observe.transform).AddComponent<Light>();
 
             if (TargetType != VuforiaSDKHandler.TargetType.ImageTarget) return;
-            // One target with virtual buttons under its handler.
+            // One target with virtual buttons under its handler. Its model is placed in the scene as its one child (the
+            // row's Lion, named and scaled as ImageTargetsHandlerEx.Instantiate_Target does: ARScale 0.2 times 1), and the
+            // buttons lie under the model, so the handler's broadcasts reach it.
             var stones = Target<ImageTargetBehaviour>("Stones", roots);
             var vbHandler = stones.AddComponent<VirtualButtonEventHandlerEx>();
             vbHandler.m_VirtualButtonDefault = new Material("VirtualButtonDefault");
             vbHandler.m_VirtualButtonPressed = new Material("VirtualButtonPressed");
-            var vb = New("VirtualButton_Roar", null, stones.transform);
+            var lion = Object.Instantiate(AssetBundle.LoadFromFile("AssetBundles/gartalin").LoadAsset("Lion", typeof(GameObject)) as GameObject, stones.transform);
+            lion.name = "Lion";
+            lion.transform.localScale = Vector3.one * 0.2f;
+            var vb = New("VirtualButton_Roar", null, lion.transform);
             vb.AddComponent<MeshRenderer>();
             vb.AddComponent<VirtualButtonBehaviour>().mName = "Roar";
         }

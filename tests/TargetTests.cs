@@ -85,6 +85,12 @@ namespace Tests
         public void VirtualButtonSwapsItsMaterialAndBroadcastsPressAndDelayedRelease()
         {
             Game.Start();
+            Game.Do("found Stones", "wait 1");
+            // The target's model is placed in the scene under it, scaled as the handler scales a model it makes.
+            var lion = Game.Find("ImageTarget_Stones/Lion");
+            Assert.True(lion.activeSelf);
+            Assert.Equal(0.2f, lion.transform.localScale.x, 3);
+            Assert.Same(lion.transform, Controller3DExample.Instance.PlayerTransform);
             var handler = Object.FindObjectOfType<VirtualButtonEventHandlerEx>();
             var receiver = handler.gameObject.AddComponent<Receiver>();
             var renderer = Game.Find("VirtualButton_Roar").GetComponent<Renderer>();
@@ -102,6 +108,7 @@ namespace Tests
             Game.Do("vbutton Roar down", "vbutton Roar up", "vbutton Roar down", "wait 0.5");
             Assert.Equal(1, receiver.released);
             Assert.Equal(3, receiver.pressed);
+            Assert.Empty(Game.Errors());
         }
 
         [Fact]
