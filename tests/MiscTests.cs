@@ -37,6 +37,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ScreenshotIsSavedAndTheUIComesBackWhenTheTargetIsLostMidCapture()
+        {
+            Game.Start();
+            Game.Do("found TRex", "wait 1", "click RightButtons/ButtonCamera");
+            var uiCamera = _Platform.UIManager.Instance._UICamera.GetComponent<Camera>();
+            for (int i = 0; i < 90 && uiCamera.enabled; i++) EngineHost.Step();
+            Assert.False(uiCamera.enabled);
+
+            Game.Do("lost TRex", "wait 1");
+            Assert.True(Game.Logged("RightButtonsHandler.OnScreenshotSaved(), path:"));
+            Assert.True(uiCamera.enabled);
+            Assert.True(CommonDlgHandler.Instance.gameObject.activeSelf);
+            Assert.False(Game.Find("Ultimate UI Canvas_Platform").activeSelf);
+            Assert.Empty(Game.Errors());
+        }
+
+        [Fact]
         public void RemoteSettingsPickTheManualForTheDeviceLanguage()
         {
             Game.Start(language: SystemLanguage.Korean);

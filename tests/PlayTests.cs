@@ -225,5 +225,34 @@ namespace Tests
             Game.Do("joystick 0.5 0");
             Assert.Equal(AnimatorFSM._Status.Walk, Fsm("TRex").Status);
         }
+
+        [Fact]
+        public void UserInteractionComesBackWithoutAJoystick()
+        {
+            Game.Start();
+            UnityEngine.Object.Destroy(Game.Find("Ultimate UI Canvas_Platform"));
+            Game.Do("wait 0.1");
+            var uiCamera = _Platform.UIManager.Instance._UICamera;
+            GartaLin.GlobalObjectUtilities.Instance.DisableUserInteraction(true);
+            Assert.False(uiCamera.enabled);
+            GartaLin.GlobalObjectUtilities.Instance.DisableUserInteraction(false);
+            Assert.True(uiCamera.enabled);
+        }
+
+        [Fact]
+        public void ADestroyedSecondJoystickNoLongerFollowsTracking()
+        {
+            Game.Start();
+            var copy = UnityEngine.Object.Instantiate(Game.Find("Ultimate UI Canvas_Platform"));
+            copy.SetActive(true);   // its joystick finds one live already and removes itself
+            Game.Do("wait 0.1");
+            copy.SetActive(false);
+            Game.Log.Clear();
+
+            Game.Do("found TRex", "wait 1");
+            Assert.Single(Game.Log, l => l.Contains("UltimateJoystick.OnTrackableStateChanged()"));
+            Assert.False(copy.activeSelf);
+            Assert.True(Shows("Ultimate UI Canvas_Platform"));
+        }
     }
 }

@@ -36,6 +36,22 @@ namespace Tests
         }
 
         [Fact]
+        public void ASecondBootstrapperRemovesItselfAndLeavesTheRunningOneAlone()
+        {
+            Game.Start();
+            var ui = _Platform.UIManager.Instance;
+            new GameObject("copy").AddComponent<GartaLin.GlobalObjectUtilities>();
+            Game.Do("wait 0.1");
+            Game.Log.Clear();
+
+            SceneManager.LoadScene("GartaLin");
+            Game.Do("wait 3");
+            Assert.Same(ui, _Platform.UIManager.Instance);
+            Assert.True(Game.Logged("BaseTargetsHandler is READY"));
+            Assert.Empty(Game.Errors());
+        }
+
+        [Fact]
         public void SplashShowsTheLandscapeTextureAndTranslatedLabelsThenLoadsTheNextScene()
         {
             Application.systemLanguage = SystemLanguage.Korean;

@@ -70,7 +70,9 @@ namespace _Platform
 			else
 			{
 				Debug.LogError("");
-				// Only the duplicate component is removed, not its GameObject.
+				// Only the duplicate component is removed, not its GameObject; disabled first so its
+				// OnEnable does not run without an AudioSource.
+				this.enabled = false;
 				Destroy(this);
 
 				return;
@@ -142,8 +144,8 @@ namespace _Platform
 					if (request == null)
 					{
 						Debug.LogError("");
-						// On this early exit AsyncCount stays incremented, so other waiters on it
-						// never proceed.
+						// Released on this early exit too, so other waiters on it proceed.
+						AssetBundleManagerEx.AsyncCount--;
 						yield break;
 					}
 					yield return StartCoroutine(request);

@@ -40,12 +40,13 @@ namespace _Platform
 		{
 			Debug.Log("_Platform.GlobalObjectUtilities.Awake()");
 
-			// A second copy destroys its own GameObject, but DontDestroyOnLoad still runs on it
-			// below; Destroy is deferred to the end of the frame, so the copy is removed anyway.
+			// A second copy destroys its own GameObject and goes no further, so it neither sets up
+			// the managers nor subscribes to scene loads.
 			if (instance != null && instance != this)
 			{
 				Debug.LogError("");
 				Destroy(gameObject);
+				return;
 			}
 			else if (instance == null)
 			{
@@ -433,8 +434,10 @@ namespace _Platform
 					((IT_GestureEx)IT_Gesture.instance).SetDisable(false);
 				}
 
-				// Unlike the disable branch, this has no null check on the joystick.
-				UltimateJoystickEx.Instance.SetDisable(false);
+				if (UltimateJoystickEx.Instance != null)
+				{
+					UltimateJoystickEx.Instance.SetDisable(false);
+				}
 
 				if (disabledCount_UserInteraction == 0)
 				{

@@ -57,6 +57,10 @@ namespace _Platform
 				BaseTargetsHandler.OnTrackableStateChanged += OnTrackableStateChanged;
 
 				ARObserveHandler.OnViewModeChanged += OnViewModeChanged;
+
+				// Subscribed for the handler's whole life, so a save that finishes while the panel is
+				// hidden still restores the UI camera.
+				NativeToolkit.OnScreenshotSaved += OnScreenshotSaved;
 			}
 			else
 			{
@@ -84,6 +88,8 @@ namespace _Platform
 
 			BaseTargetsHandler.OnTrackableStateChanged -= OnTrackableStateChanged;
 
+			NativeToolkit.OnScreenshotSaved -= OnScreenshotSaved;
+
 			Instance = null;
 		}
 		#endregion
@@ -104,14 +110,10 @@ namespace _Platform
 		#region OnEnable(), OnDisable()
 		protected virtual void OnEnable()
 		{
-			// Subscribed only while enabled, so a save that finishes while the panel is hidden
-			// does not restore the UI camera or the joystick.
-			NativeToolkit.OnScreenshotSaved += OnScreenshotSaved;
 		}
 
 		protected virtual void OnDisable()
 		{
-			NativeToolkit.OnScreenshotSaved -= OnScreenshotSaved;
 		}
 		#endregion
 
@@ -175,7 +177,9 @@ namespace _Platform
 		{
 			Debug.Log("RightButtonsHandler.OnClickCaptureScreenshotButton()");
 
-			StartCoroutine(PostCaptureScreenshot());
+			// Run on the UI root, which stays active, so hiding this panel on a tracking change does
+			// not stop the capture halfway with the UI camera and joystick off.
+			UIManager.Instance.StartCoroutine(PostCaptureScreenshot());
 		}
 
 		/// <summary>
@@ -218,7 +222,11 @@ namespace _Platform
 
 			UIManager.Instance._UICamera.gameObject.GetComponent<Camera>().enabled = true;
 
-			UltimateJoystickEx.Instance._Enable();
+			// The joystick comes back only while a target is still tracked, as on a tracking change.
+			if (VuforiaSDKHandler.Instance.TopFrontTrackingObj != null)
+			{
+				UltimateJoystickEx.Instance._Enable();
+			}
 		}
 		#endregion
 

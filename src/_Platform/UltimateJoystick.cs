@@ -22,10 +22,7 @@ namespace _Platform {
 		}
 		
 		protected override void OnDestroy() {
-			// Only the live instance unsubscribes, though Awake subscribes on every instance.
-			if (UltimateJoystickEx.Instance != this) {
-				return;
-			}
+			// Every instance unsubscribes, as Awake subscribes on every instance.
 			ARObserveHandler.OnViewModeChanged -= OnViewModeChanged;
 			BaseTargetsHandler.OnTrackableStateChanged -= OnTrackableStateChanged;
 			
