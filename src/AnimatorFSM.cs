@@ -52,7 +52,7 @@ public class AnimatorFSM : MonoBehaviour
 
         set
         {
-            if (_life < value)
+            if (_life <= value)
             {
                 _life = value;
                 return;
@@ -174,8 +174,8 @@ public class AnimatorFSM : MonoBehaviour
         // GetInfo's Motion string must match a MotionType name exactly; otherwise Enum.Parse
         // throws and the rest of Awake is skipped.
         _motion = (MotionType)System.Enum.Parse(typeof(MotionType), Load3DModelInfosAsset.Instance.GetInfo(gameObject.name).Motion);
-        // Assigning an initial life through the setter only stores it when it is higher than the
-        // current value. A configured value of 0 or less takes the damage path and sets Death.
+        // Assigning an initial life through the setter stores it silently when it is not lower than
+        // the current value. A configured value below 0 takes the damage path and sets Death.
         Life = Load3DModelInfosAsset.Instance.GetInfo(gameObject.name).Life;
     }
 

@@ -26,12 +26,7 @@ namespace GartaLin
 
         protected override void OnDestroy()
         {
-            // Only the live instance removes the panel.
-            if (ARObserveHandler.Instance != this)
-            {
-                return;
-            }
-
+            // Every instance removes the panel it made in Awake.
             Destroy(uiPanelObj);
 
             base.OnDestroy();
@@ -87,11 +82,15 @@ namespace GartaLin
             Load3DModelInfosAssetEx.Info info = ((Load3DModelInfosAssetEx)Load3DModelInfosAsset.Instance).GetInfo(assetName);
             string assetBundleName = info.AssetBundleName;                      
 
-            // GetAssetAsyncDone is expected to set CurrentTargetObj; the scaling below assumes it
-            // is not null.
+            // GetAssetAsyncDone sets CurrentTargetObj; after a failed load it stays null and
+            // nothing is shown.
             yield return StartCoroutine(AssetBundleManagerEx.Instance
                 .GetAssetAsync<GameObject>(assetBundleName, assetName,
                 GetAssetAsyncDone<GameObject>));
+            if (CurrentTargetObj == null)
+            {
+                yield break;
+            }
 
             var arScale = info.ARScale;
             CurrentTargetObj.transform.localScale = new Vector3(arScale, arScale, arScale);

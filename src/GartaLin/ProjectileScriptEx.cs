@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace GartaLin
@@ -8,8 +9,8 @@ namespace GartaLin
 		public int bulletDamage = 1000;
 
 		/// <summary>
-		/// A direct hit on a target deals bulletDamage, and the blast loop may deal it again to the
-		/// same target if it lies in the radius.
+		/// A direct hit on a target deals bulletDamage, and the blast loop may deal it again, once, to
+		/// the same target if it lies in the radius.
 		/// </summary>
 		protected override void OnCollisionEnter(Collision collision) {
 			AnimatorFSM desc = collision.gameObject.GetComponentInParent<AnimatorFSM>();
@@ -21,6 +22,8 @@ namespace GartaLin
 			// Explosion
 			Vector3 explosionPos = transform.position;
 			Collider[] colliders = Physics.OverlapSphere(explosionPos, radius);
+			// A model with several colliders in the radius is hurt once.
+			var blasted = new HashSet<AnimatorFSM>();
 			foreach (Collider hit in colliders) {
 				
 				Rigidbody rb = hit.GetComponent<Rigidbody>();
@@ -30,7 +33,7 @@ namespace GartaLin
 				}
 
 				desc = hit.gameObject.GetComponentInParent<AnimatorFSM>();
-				if (desc != null) {
+				if (desc != null && blasted.Add(desc)) {
 					desc.ApplyDamange(bulletDamage);
 				}
 			}

@@ -62,7 +62,9 @@ namespace _Platform {
     } else {
       // Only one instance allowed
       Debug.LogError(string.Empty);
-      // Only the duplicate component is destroyed and the existing instance stays.
+      // Only the duplicate component is destroyed and the existing instance stays; disabled first
+      // so its OnEnable does not run without a camera.
+      this.enabled = false;
       Destroy(this);
       return;
     }
@@ -187,8 +189,7 @@ namespace _Platform {
 
   protected void GetAssetAsyncDone<T>(string error, T asset, string assetName) {      
     Debug.Log("BaseTargetsHandler.GetAssetAsyncDone(), assetName:" + assetName);
-    // On a load error CurrentTargetObj is left null, and Instantiate_Target then fails when it
-    // sets the scale.
+    // On a load error CurrentTargetObj is left null, and Instantiate_Target shows nothing.
     if (error != null) {
       return;
     }
@@ -241,6 +242,9 @@ namespace _Platform {
     var info = Load3DModelInfosAsset.Instance.GetInfo(assetName);
     string assetBundleName = info.AssetBundleName;
     yield return StartCoroutine(AssetBundleManagerEx.Instance.GetAssetAsync<GameObject>(assetBundleName, assetName, GetAssetAsyncDone));
+    if (CurrentTargetObj == null) {
+      yield break;
+    }
 
     float arScale = info.ARScale;
     // Scales uniformly by ARScale from the model info, for example 0.5 gives (0.5, 0.5, 0.5).

@@ -197,6 +197,7 @@ namespace _Platform
             IsReady = true;
             if (VuforiaSDKHandler.Instance.targetType == VuforiaSDKHandler.TargetType.UserDefinedType)
             {
+                Handheld.StopActivityIndicator();
                 yield break;
             }
             
@@ -215,8 +216,7 @@ namespace _Platform
 
         /// <summary>
         /// Loads each model once through the bundle manager so later instantiation finds them
-        /// ready; any mismatch stops here and isAllTargetsPrepared stays false, so
-        /// PostOnVuforiaStarted waits forever.
+        /// ready; a failed load is logged and the rest still load, so PostOnVuforiaStarted goes on.
         /// </summary>
         protected virtual IEnumerator Prepare_Targets()
         {
@@ -239,7 +239,6 @@ namespace _Platform
                 if ((targetPrefab == null) || (targetPrefab.name != assetName) )
                 {
                     Debug.LogError("");
-                    yield break;
                 }
                 // Cleared so the next iteration's check cannot pass on the previous model.
                 targetPrefab = null;
