@@ -149,7 +149,7 @@ public class AnimatorFSM : MonoBehaviour
         _colliders = GetComponentsInChildren<Collider>();
         if (_colliders == null)
         {
-            Debug.LogError(string.Empty + gameObject.name);
+            Debug.LogError(gameObject.name);
         }
 
         for (int i = 0; i < _colliders.Length; ++i)

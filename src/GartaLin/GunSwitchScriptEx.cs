@@ -44,7 +44,7 @@ namespace GartaLin
 				((ScanLineEx)_Platform.ScanLineEx.Instance).ShowScanLineEx(false);
 
 				if(VuforiaSDKHandler.Instance.TopFrontTrackingObj != null) {
-					((AnimatorFSM)VuforiaSDKHandler.Instance.TopFrontTrackingObj.transform.GetComponentInChildren<AnimatorFSM>()).EnableCollider = true;
+					VuforiaSDKHandler.Instance.TopFrontTrackingObj.transform.GetComponentInChildren<AnimatorFSM>().EnableCollider = true;
 				}
 			} else {
 				gameObject.SetActive(false);
@@ -53,7 +53,7 @@ namespace GartaLin
 
 				// With no tracked target, the scan line comes back so the player can look for one.
 				if(VuforiaSDKHandler.Instance.TopFrontTrackingObj != null) {
-					((AnimatorFSM)VuforiaSDKHandler.Instance.TopFrontTrackingObj.transform.GetComponentInChildren<AnimatorFSM>()).EnableCollider = false;
+					VuforiaSDKHandler.Instance.TopFrontTrackingObj.transform.GetComponentInChildren<AnimatorFSM>().EnableCollider = false;
 				} else {
 					((ScanLineEx)_Platform.ScanLineEx.Instance).ShowScanLineEx(true);
 				}

@@ -10,7 +10,7 @@ namespace GartaLin
 	public class PrerequisteHandlerEx : _Platform.PrerequisteHandler
 	{
 		protected override IEnumerator ShowSplashUI () {
-			var go = Instantiate(Resources.Load<GameObject>("SplashUI")) as GameObject;
+			var go = Instantiate(Resources.Load<GameObject>("SplashUI"));
 			// The stock splash handler is removed and a frame passes before the Ex handler is
 			// added, so both never run together.
 			Destroy(go.GetComponent<SplashUIHandler>());

@@ -44,7 +44,7 @@ namespace GartaLin
 
             // The ad singleton may be created after this object, so this waits frame by frame
             // until it exists.
-            while (((UnityAdsEx)UnityAds.Instance) == null)
+            while (UnityAds.Instance == null)
             {
                 yield return null;
             }

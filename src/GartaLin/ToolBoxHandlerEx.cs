@@ -116,7 +116,7 @@ namespace GartaLin
             ARObserveHandler.Instance.IsObserveMode = state;
 
             // Gun mode is only toggled in scenes that have a gun switcher.
-            if (((GunSwitchScriptEx)GunSwitchScript.Instance) != null)
+            if (GunSwitchScript.Instance != null)
             {
                 gunModeUIToggle.gameObject.SetActive(!state);
             }
@@ -131,7 +131,7 @@ namespace GartaLin
         {
             // Without a gun switcher the toggle is ignored, and the base handler is skipped as
             // well.
-            if (((GunSwitchScriptEx)GunSwitchScript.Instance) == null)
+            if (GunSwitchScript.Instance == null)
             {
                 return;
             }
@@ -139,7 +139,7 @@ namespace GartaLin
             base.OnValueChangeGunModeToggle();
 
             bool state = gunModeUIToggle.value;
-            ((GunSwitchScriptEx)GunSwitchScript.Instance).IsGunMode = state;
+            GunSwitchScript.Instance.IsGunMode = state;
 
             // Hides the view-mode toggle while gun mode is on, so the two stay mutually exclusive.
             viewModeUIToggle.gameObject.SetActive(!state);

@@ -21,7 +21,7 @@ namespace GartaLin
                 yield return null;
             }
 
-            if (((VuforiaSDKHandler)VuforiaSDKHandler.Instance).targetType
+            if (VuforiaSDKHandler.Instance.targetType
                 == VuforiaSDKHandler.TargetType.UserDefinedType)
             {
                 for (int i = 0; i < transform.childCount; i++)
@@ -61,7 +61,7 @@ namespace GartaLin
             if (targetBuilderUIObj.activeSelf != visible)
             {
                 targetBuilderUIObj.SetActive(visible);
-                ((ToolBoxHandlerEx)ToolBoxHandler.Instance).udtUIToggle.value = visible;
+                ToolBoxHandler.Instance.udtUIToggle.value = visible;
 
                 if (visible)
                 {

@@ -78,7 +78,7 @@ namespace _Platform {
     observeTargetsT.localEulerAngles = new Vector3(0, -150, 0);
 
     // 回転用カメラの取得・リセット
-    OrbitCameraEx orbitCameraEx = observeCamera.gameObject.AddComponent<OrbitCameraEx>();
+    observeCamera.gameObject.AddComponent<OrbitCameraEx>();
 
     // 回転用カメラの設定
     InputTouches.OrbitCamera.Instance.center = new Vector3(0f, 10000.5f, 0f);

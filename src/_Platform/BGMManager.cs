@@ -151,7 +151,7 @@ namespace _Platform
 					yield return StartCoroutine(request);
 					AssetBundleManagerEx.AsyncCount--;
 
-					audioClip = (AudioClip)request.GetAsset<AudioClip>();
+					audioClip = request.GetAsset<AudioClip>();
 
 					if (audioClip == null)
 					{

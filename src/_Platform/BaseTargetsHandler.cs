@@ -257,14 +257,12 @@ namespace _Platform
         protected virtual IEnumerator Instantiate_Target(string trackableName, string targetName, float arScale, Transform trackableT)
         {
             Debug.Log("BaseTargetsHandler.Instantiate_Target(), trackableName:" + trackableName + ", targetName:" + targetName);
-            var assetName = targetName;
-
-            var param = Load3DModelInfosAsset.Instance.GetInfo(assetName);
+            var info = Load3DModelInfosAsset.Instance.GetInfo(targetName);
 
             // Reset before the load so a failed callback leaves null rather than a stale prefab.
             targetPrefab = null;
-            yield return StartCoroutine(AssetBundleManagerEx.Instance.GetAssetAsync<GameObject>(param.AssetBundleName, assetName, this.GetAssetAsyncDone<GameObject>));
-            if ((targetPrefab == null) || (targetPrefab.name != assetName))
+            yield return StartCoroutine(AssetBundleManagerEx.Instance.GetAssetAsync<GameObject>(info.AssetBundleName, targetName, this.GetAssetAsyncDone<GameObject>));
+            if ((targetPrefab == null) || (targetPrefab.name != targetName))
             {
                 Debug.LogError("");
                 yield break;

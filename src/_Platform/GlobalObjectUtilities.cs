@@ -28,7 +28,7 @@ namespace _Platform
 				{
 					GameObject container = new GameObject();
 					container.name = "GlobalObjectUtilities_Platform";
-					instance = container.AddComponent<GlobalObjectUtilities>() as GlobalObjectUtilities;
+					instance = container.AddComponent<GlobalObjectUtilities>();
 				}
 				return instance;
 			}
@@ -107,7 +107,7 @@ namespace _Platform
 
 			if (IT_GestureEx.Instance == null)
 			{
-				GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("InputTouchesEx"), transform);
+				GameObject go = Instantiate(Resources.Load<GameObject>("InputTouchesEx"), transform);
 				go.name = "InputTouchesEx_Platform";
 			}
 			else
@@ -172,7 +172,7 @@ namespace _Platform
 
 			if (RemoteSettingsHandler.Instance == null)
 			{
-				GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("_Platform/RemoteSettings"), transform);
+				GameObject go = Instantiate(Resources.Load<GameObject>("_Platform/RemoteSettings"), transform);
 				go.name = "RemoteSettings_Platform";
 			}
 			else

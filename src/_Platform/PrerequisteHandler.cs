@@ -57,7 +57,7 @@ namespace _Platform
 				yield return null;
 			}
 
-			GameObject go = (GameObject)Instantiate(Resources.Load<GameObject>("SplashUI"));
+			GameObject go = Instantiate(Resources.Load<GameObject>("SplashUI"));
 			go.transform.parent = UIManager.Instance.transform;
 			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;

@@ -203,7 +203,7 @@ namespace _Platform
 
 			// File names have one-second resolution, e.g. 2 presses in the same second give the
 			// same name.
-			string fileName = string.Format("{0}", System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss"));
+			string fileName = System.DateTime.Now.ToString("yyyy-MM-dd_HH-mm-ss");
 			string fileType = "jpg";
 			NativeToolkit.SaveScreenshot(fileName, BaseConfig.albumName, fileType);
 		}

@@ -50,12 +50,12 @@ namespace _Platform {
 					if (IT_GestureEx.Instance != null) {
 						IT_GestureEx.Instance.SetDisable(true);
 					}
-					((UltimateJoystick)_UltimateJoystick.UltimateJoystickEx.Instance).SetDisable(true);
+					_UltimateJoystick.UltimateJoystickEx.Instance.SetDisable(true);
 				} else {
 					if (IT_GestureEx.Instance != null) {
 						IT_GestureEx.Instance.SetDisable(false);
 					}
-					((UltimateJoystick)_UltimateJoystick.UltimateJoystickEx.Instance).SetDisable(false);
+					_UltimateJoystick.UltimateJoystickEx.Instance.SetDisable(false);
 				}
 			}
 		}

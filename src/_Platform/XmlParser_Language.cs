@@ -96,7 +96,7 @@ namespace _Platform {
 
 			XmlParser_Language.IndexDictionary.Clear();
 			// Resetting to None lets a new instance run EarlyParse again.
-			this._phase = (XmlParser_Language._Phase.None);
+			this._phase = XmlParser_Language._Phase.None;
 	    }
 		#endregion
 
