@@ -265,14 +265,14 @@ public class AnimatorFSM : MonoBehaviour
         Debug.Log("AnimatorFSM.Attack(), Attack:" + index + ", _isNewState:" + _isNewState);
         yield return null;
 
-        string _name = _Status.Attack.ToString() + "(" + 1 + ")";
-        _name += "_" + index;
+        string stateName = _Status.Attack.ToString() + "(" + (int)_Status.Attack + ")";
+        stateName += "_" + index;
         // Waits until the animator has actually entered the target state. Checking normalizedTime
         // earlier would read the previous clip and end this state at once.
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -328,11 +328,11 @@ public class AnimatorFSM : MonoBehaviour
     {
         yield return null;
 
-        string _name = _Status.Jump.ToString() + "(" + 21 + ")";
+        string stateName = _Status.Jump.ToString() + "(" + (int)_Status.Jump + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -357,11 +357,11 @@ public class AnimatorFSM : MonoBehaviour
     {
         yield return null;
 
-        string _name = _Status.Eat.ToString() + "(" + 5 + ")";
+        string stateName = _Status.Eat.ToString() + "(" + (int)_Status.Eat + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -386,11 +386,11 @@ public class AnimatorFSM : MonoBehaviour
     {
         yield return null;
 
-        string _name = _Status.Roar.ToString() + "(" + 6 + ")";
+        string stateName = _Status.Roar.ToString() + "(" + (int)_Status.Roar + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -433,11 +433,11 @@ public class AnimatorFSM : MonoBehaviour
     {
         yield return null;
 
-        string _name = _Status.Surprised.ToString() + "(" + 7 + ")";
+        string stateName = _Status.Surprised.ToString() + "(" + (int)_Status.Surprised + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -476,11 +476,11 @@ public class AnimatorFSM : MonoBehaviour
 
         // Compares the full path hash, so the state must sit on the base layer with exactly this
         // name.
-        string _name = "Base Layer." + _Status.Injure.ToString() + "(" + 8 + ")";
+        string stateName = "Base Layer." + _Status.Injure.ToString() + "(" + (int)_Status.Injure + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (stateInfo.fullPathHash != Animator.StringToHash(_name) && !_isNewState)
+            if (stateInfo.fullPathHash != Animator.StringToHash(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -583,11 +583,11 @@ public class AnimatorFSM : MonoBehaviour
     {
         yield return null;
 
-        string _name = _Status.Fly_Start.ToString() + "(" + 13 + ")";
+        string stateName = _Status.Fly_Start.ToString() + "(" + (int)_Status.Fly_Start + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }
@@ -627,11 +627,11 @@ public class AnimatorFSM : MonoBehaviour
     {
         yield return null;
 
-        string _name = _Status.Fly_End.ToString() + "(" + 15 + ")";
+        string stateName = _Status.Fly_End.ToString() + "(" + (int)_Status.Fly_End + ")";
         while (true)
         {
             AnimatorStateInfo stateInfo = _animator.GetCurrentAnimatorStateInfo(0);
-            if (!stateInfo.IsName(_name) && !_isNewState)
+            if (!stateInfo.IsName(stateName) && !_isNewState)
             {
                 yield return null;
             }

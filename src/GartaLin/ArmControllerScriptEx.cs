@@ -242,13 +242,13 @@ namespace GartaLin
 					hit.rigidbody.AddForce (ray.direction * ShootSettings.bulletForce);
 				}
 
-				AnimatorFSM desc = hit.transform.GetComponentInParent<AnimatorFSM>();
-				if ( ! Equals(desc, null)) {
+				AnimatorFSM targetFSM = hit.transform.GetComponentInParent<AnimatorFSM>();
+				if ( ! Equals(targetFSM, null)) {
 					Transform blood = Instantiate (bloodPrefab, hit.point, Quaternion.FromToRotation (Vector3.forward, hit.normal));
 					// Blood is parented to the target so it moves with the animated model.
-					blood.parent = desc.transform;
+					blood.parent = targetFSM.transform;
 
-					desc.ApplyDamange(ShootSettingsEx.bulletDamage);
+					targetFSM.ApplyDamange(ShootSettingsEx.bulletDamage);
 				}
 			}
 		}
@@ -351,10 +351,10 @@ namespace GartaLin
 				yield break;
 			}
 
-			bool automaticFire = true;
-			while (automaticFire) {
+			bool keepFiring = true;
+			while (keepFiring) {
 
-				automaticFire = ShootSettings.automaticFire;
+				keepFiring = ShootSettings.automaticFire;
 				if(!ShootSettings.automaticFire) {
 					if(ShootSettings.useShotgunSpread) {
 						ShotgunShoot();

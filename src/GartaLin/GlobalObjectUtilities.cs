@@ -21,9 +21,9 @@ namespace GartaLin
                 // holds this type once it is accessed here.
                 if (_Platform.GlobalObjectUtilities.instance == null)
                 {
-                    GameObject gameObject = new GameObject();
-                    gameObject.name = "GlobalObjectUtilitiesEx_GartaLin";
-                    _Platform.GlobalObjectUtilities.instance = gameObject.AddComponent<GlobalObjectUtilities>();
+                    GameObject container = new GameObject();
+                    container.name = "GlobalObjectUtilitiesEx_GartaLin";
+                    _Platform.GlobalObjectUtilities.instance = container.AddComponent<GlobalObjectUtilities>();
                 }
                 return (GlobalObjectUtilities)_Platform.GlobalObjectUtilities.instance;
             }
@@ -37,8 +37,8 @@ namespace GartaLin
 
             if (RemoteSettingsHandler.Instance == null)
             {
-                GameObject prefab = Instantiate(Resources.Load<GameObject>(CompanyConfig.Company + "/RemoteSettingsEx"), transform);
-                prefab.name = "RemoteSettingsEx_GartaLin";
+                GameObject go = Instantiate(Resources.Load<GameObject>(CompanyConfig.Company + "/RemoteSettingsEx"), transform);
+                go.name = "RemoteSettingsEx_GartaLin";
             }
             else
             {
@@ -58,10 +58,10 @@ namespace GartaLin
 
             if (Load3DModelInfosAsset.Instance == null)
             {
-                GameObject gameObject = new GameObject("3D Model Infos Ex_GartaLin");
+                GameObject go = new GameObject("3D Model Infos Ex_GartaLin");
 
-                gameObject.AddComponent<Load3DModelInfosAssetEx>();
-                gameObject.transform.parent = this.transform;
+                go.AddComponent<Load3DModelInfosAssetEx>();
+                go.transform.parent = this.transform;
             }
             else
             {

@@ -13,10 +13,10 @@ namespace GartaLin
 		/// the same target if it lies in the radius.
 		/// </summary>
 		protected override void OnCollisionEnter(Collision collision) {
-			AnimatorFSM desc = collision.gameObject.GetComponentInParent<AnimatorFSM>();
-			if (desc != null) {
+			AnimatorFSM targetFSM = collision.gameObject.GetComponentInParent<AnimatorFSM>();
+			if (targetFSM != null) {
 				Instantiate(explosionMetalPrefab, collision.contacts[0].point, Quaternion.LookRotation(collision.contacts[0].normal));
-				desc.ApplyDamange(bulletDamage);
+				targetFSM.ApplyDamange(bulletDamage);
 			}
 
 			// Explosion
@@ -32,9 +32,9 @@ namespace GartaLin
 					rb.AddExplosionForce (power, explosionPos, radius, 3.0f);
 				}
 
-				desc = hit.gameObject.GetComponentInParent<AnimatorFSM>();
-				if (desc != null && blasted.Add(desc)) {
-					desc.ApplyDamange(bulletDamage);
+				targetFSM = hit.gameObject.GetComponentInParent<AnimatorFSM>();
+				if (targetFSM != null && blasted.Add(targetFSM)) {
+					targetFSM.ApplyDamange(bulletDamage);
 				}
 			}
 

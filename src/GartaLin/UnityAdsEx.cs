@@ -48,9 +48,8 @@ namespace GartaLin
             // The time is saved and parsed with the current culture's format. If the device
             // culture changes, the stored text may no longer parse.
             var recordDateTime = DateTime.Parse(PlayerPrefs.GetString(key_AdsViewDateTime));
-            var value = recordDateTime.CompareTo(DateTime.Now);
             // Returns true only once the saved time is not later than now.
-            if (value > 0)
+            if (recordDateTime.CompareTo(DateTime.Now) > 0)
             {
                 return false;
             }
@@ -77,11 +76,10 @@ namespace GartaLin
             if (Advertisement.IsReady(VideoPlacementId))
             {
                 var recordDateTime = DateTime.Parse(PlayerPrefs.GetString(key_AdsViewDateTime, DateTime.Now.ToString()));
-                var value = recordDateTime.CompareTo(DateTime.Now);
                 // A saved time that has already passed is reset to now, so the next slot is
                 // counted from this view. For example, with a 5-minute interval a view at 10:00
                 // sets the next slot to 10:05.
-                if (value <= 0)
+                if (recordDateTime.CompareTo(DateTime.Now) <= 0)
                 {
                     recordDateTime = DateTime.Now;
                 }

@@ -217,8 +217,8 @@ namespace _Platform
 			UIManager.Instance._UICamera.GetComponent<Camera>().enabled = true;
 
 			string product = BaseConfig.Product.ToString();
-			string strTemp = XmlParser_Language.GetWord("Screenshot saved at Album(") + product + XmlParser_Language.GetWord("), FileName(") + path + XmlParser_Language.GetWord(")ScreenShotSaved");
-			CommonDlgHandler.Instance.ShowAlert("Screenshot", strTemp, null, "Ok");
+			string message = XmlParser_Language.GetWord("Screenshot saved at Album(") + product + XmlParser_Language.GetWord("), FileName(") + path + XmlParser_Language.GetWord(")ScreenShotSaved");
+			CommonDlgHandler.Instance.ShowAlert("Screenshot", message, null, "Ok");
 
 			UIManager.Instance._UICamera.gameObject.GetComponent<Camera>().enabled = true;
 

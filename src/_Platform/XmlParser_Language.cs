@@ -115,19 +115,19 @@ namespace _Platform {
             doc.XmlResolver = null;
             doc.LoadXml(this.EarlyLanguageXml.ToString());
             
-            XmlNodeList rootList = doc.GetElementsByTagName("Word");
-            if (rootList.Count <= 0) {
+            XmlNodeList wordNodes = doc.GetElementsByTagName("Word");
+            if (wordNodes.Count <= 0) {
                 Debug.LogError("");
             } else {
-                for (int i = 0; i < rootList.Count; i++) {
-                    XmlNode root = rootList[i];
+                for (int i = 0; i < wordNodes.Count; i++) {
+                    XmlNode wordNode = wordNodes[i];
                     
                     string keyword = null;
                     string eng = null;
                     string kor = null;
                     string chn = null;
                     
-                    foreach (XmlNode childNode in root.ChildNodes) {
+                    foreach (XmlNode childNode in wordNode.ChildNodes) {
                         if (childNode.Name == "Key") {
                             keyword = childNode.InnerText;
                         } else if (childNode.Name == "Eng") {
@@ -173,21 +173,21 @@ namespace _Platform {
             doc.XmlResolver = null;
             doc.LoadXml(this.LateLanguageXml.ToString());
             
-            XmlNodeList rootList = doc.GetElementsByTagName("Word");
-            if (rootList.Count <= 0) {
+            XmlNodeList wordNodes = doc.GetElementsByTagName("Word");
+            if (wordNodes.Count <= 0) {
                 Debug.LogError("");
             } else {
-                for (int i=0; i<rootList.Count; i++) {
+                for (int i=0; i<wordNodes.Count; i++) {
                     yield return null;
           
-                    XmlNode root = rootList[i];
+                    XmlNode wordNode = wordNodes[i];
                     
                     string keyword = null;
                     string eng = null;
                     string kor = null;
                     string chn = null;
 
-                    foreach (XmlNode childNode in root.ChildNodes) {
+                    foreach (XmlNode childNode in wordNode.ChildNodes) {
                         if (childNode.Name == "Key") {
                             keyword = childNode.InnerText;
                         } else if (childNode.Name == "Eng") {
