@@ -4,7 +4,7 @@ namespace _Platform {
   /// <summary>
   /// Settings singleton; StopExtendedTracking in UDTEventHandlerEx reads it through Instance.
   /// </summary>
-  public class UDTTrackableSettingsEx : UDTSettings {
+  public class UDTTrackableSettingsEx : TrackableSettings {
 
     public UDTTrackableSettingsEx() {}
 

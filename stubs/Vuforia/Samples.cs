@@ -1,4 +1,4 @@
-// Stand-in for Vuforia's sample scripts (plain replacement so the project's code runs): CameraSettings, UDTEventHandler, UDTSettings, VirtualButtonEventHandler.
+// Stand-in for Vuforia's sample scripts (plain replacement so the project's code runs): CameraSettings, UDTEventHandler, TrackableSettings, VirtualButtonEventHandler.
 using System.Collections;
 using System.Linq;
 using UnityEngine;
@@ -95,7 +95,7 @@ public class UDTEventHandler : MonoBehaviour, IUserDefinedTargetEventHandler
     }
 }
 
-public class UDTSettings : MonoBehaviour
+public class TrackableSettings : MonoBehaviour
 {
     [SerializeField] protected bool m_ExtendedTracking = true;
     public bool IsExtendedTrackingEnabled() { return m_ExtendedTracking; }
