@@ -160,8 +160,6 @@ namespace _Platform {
       // Because of a known bug in Vuforia v5.0.9 and v5.5.9, we need to restart
       // trackers in order to be able to use extended tracking with UDT trackables
       m_ObjectTracker.Stop();
-      // Stopping, resetting and starting the tracker is needed for extended tracking to work on
-      // UDT trackables, as the comment above notes.
       m_ObjectTracker.ResetExtendedTracking();
       m_ObjectTracker.Start();
 
